@@ -1,0 +1,58 @@
+using System.ComponentModel;
+
+namespace JsonDataClass
+{
+    /// <summary>
+    /// Description holds the past-tense display label, which can differ from the member name, such
+    /// as New shown as "Created".
+    /// </summary>
+    public enum OperationType
+    {
+        [Description("Created")]
+        New,
+        [Description("Edited")]
+        Edit,
+        [Description("Doc Cancelled")]
+        CancelDoc,
+        [Description("Line Cancelled")]
+        CancelLine,
+        [Description("Closed")]
+        Close,
+        [Description("Printed")]
+        Print,
+        [Description("Received")]
+        Receive,
+        [Description("Receive Cancelled")]
+        CancelReceive,
+        [Description("Putaway")]
+        Putaway,
+        [Description("Partial Received")]
+        PartialReceive,
+        [Description("Generated")]
+        Generate,
+        [Description("Partial Generated")]
+        PartialGenerate,
+        [Description("Delivery Order Issued")]
+        IssueDO,
+        [Description("Picking Cancelled")]
+        CancelPicking,
+        [Description("Picked")]
+        PickSerial,
+        [Description("Unpicked")]
+        UnpickSerial,
+        [Description("Order Issued")]
+        IssueOrder,
+        [Description("Issuance Cancelled")]
+        CancelIssuance,
+        /// <summary>
+        /// Dorvanix members sit last so earlier ordinals keep their values.
+        /// </summary>
+        [Description("PGI Cancelled")]
+        DorvanixCancelPGI,
+        [Description("PGR Cancelled")]
+        DorvanixCancelPGR,
+        [Description("Posted")]
+        DorvanixPost
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace JsonDataClass.Subscription
+{
+    /// <summary>
+    /// Holds only a code, sent as an object rather than a bare string.
+    /// </summary>
+    public class LocationDetails
+    {
+        public string Code { get; set; }
+    }
+}
