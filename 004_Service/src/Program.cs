@@ -1,8 +1,6 @@
-using IxnoTec.Core.AddOn;
 using IxnoTec.Core.Hubs;
 using IxnoTec.Core.Models;
 using IxnoTec.Core.Services;
-using IxnoTec.Core.Utils;
 using IxnoTec.Service;
 using JsonDataClass;
 using JsonDataClass.Sync;

@@ -1,4 +1,3 @@
-using IxnoTec.Core.Models.Responses;
 using System.Text.Json;
 
 namespace IxnoTec.Core.Helpers

@@ -1,9 +1,5 @@
-using IxnoTec.Core.DataAccess;
-using IxnoTec.Core.Enums;
 using IxnoTec.Core.Helpers;
 using IxnoTec.Core.Models;
-using IxnoTec.Core.Models.Requests;
-using IxnoTec.Core.Models.Responses;
 using IxnoTec.Core.Services;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.Options;

@@ -67,7 +67,7 @@ namespace IxnoTec.Core.Services
 
             };
 
-            var options = new RestClientOptions(uri: uriBuilder.Uri);
+            var options = new RestClientOptions(baseUrl: uriBuilder.Uri);
 
             // Passing null for serialization keeps RestSharp's default serializer for AddJsonBody,
             // while responses are parsed by hand with System.Text.Json below. Initialize must run
@@ -355,6 +355,7 @@ namespace IxnoTec.Core.Services
                             // before any field is written. RefreshToken has no such guard and
                             // relies on settings already being there.
                             _settingsService.AppSettings ??= new();
+                            _settingsService.AppSettings.Token = resp.AuthHeader.Token;
                             _settingsService.AppSettings.RefreshToken = resp.AuthHeader.RefreshToken;
                             _settingsService.AppSettings.ValidTill = resp.AuthHeader.ValidTill;
 
@@ -415,6 +416,7 @@ namespace IxnoTec.Core.Services
                             // header on the shared client, not swapped in for the earlier one.
                             _restClient.AddDefaultHeader("Authorization", "Bearer " + resp.AuthHeader.Token);
 
+                            _settingsService.AppSettings.Token = resp.AuthHeader.Token;
                             _settingsService.AppSettings.RefreshToken = resp.AuthHeader.RefreshToken;
                             _settingsService.AppSettings.ValidTill = resp.AuthHeader.ValidTill;
 
@@ -1130,6 +1132,76 @@ namespace IxnoTec.Core.Services
             _logService.LogIntegration(nameof(UpdateAntiTheftLogMySql), JsonSerializer.Serialize(resp), false);
 
             return resp;
+        }
+            /// <summary>
+        /// Tries a login against the given server with its own client, so the service's client,
+        /// token and stored settings stay as they are. The scheme follows the port: 443 gives
+        /// https, any other port http.
+        /// </summary>
+        public async Task<JsonAuthResponse> CheckLogin(string host, int port, string username, string password)
+        {
+            JsonAuthResponse resp = new JsonAuthResponse();
+
+            try
+            {
+                var uriBuilder = new UriBuilder()
+                {
+                    Host = host,
+                    Port = port,
+                    Path = "Api",
+                    Scheme = port == 443 ? "https" : "http"
+                };
+
+                using var client = new RestClient(new RestClientOptions(baseUrl: uriBuilder.Uri));
+                var request = new RestRequest("V3/Authenticate/MiddlewareLogin", Method.Post);
+                request.AddJsonBody(new JsonAuth()
+                {
+                    Username = username,
+                    Password = password,
+                });
+                var response = await client.ExecuteAsync(request);
+
+                if (response.StatusCode == HttpStatusCode.OK)
+                {
+                    resp = JsonSerializer.Deserialize<JsonAuthResponse>(response.Content, new JsonSerializerOptions()
+                    {
+                        PropertyNameCaseInsensitive = true
+                    });
+                }
+                else
+                {
+                    resp.Success = false;
+                    resp.Message = response.ErrorMessage;
+                }
+            }
+            catch (Exception ex)
+            {
+                resp.Success = false;
+                resp.Message = ex.Message;
+            }
+
+            return resp;
+        }
+        /// <summary>
+        /// Asks the local service (ServerConfig.Local and Port) to load stations new on the cloud.
+        /// </summary>
+        public async Task<bool> RestartReaders()
+        {
+            return await CallLocalService("api/restartreaders");
+        }
+        /// <summary>
+        /// Asks the local service to run a cloud sync now.
+        /// </summary>
+        public async Task<bool> StartSync()
+        {
+            return await CallLocalService("api/startsync");
+        }
+        private async Task<bool> CallLocalService(string route)
+        {
+            var request = new RestRequest($"http://{_serverConfig.Local}:{_serverConfig.Port}/{route}", Method.Get);
+            using var client = new RestClient();
+            var response = await client.ExecuteAsync(request);
+            return response.IsSuccessful;
         }
     }
 }

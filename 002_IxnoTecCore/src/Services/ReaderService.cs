@@ -84,6 +84,10 @@ namespace IxnoTec.Core.Services
             clearTimer.AutoReset = true;
             clearTimer.Start();
 
+            // The cloud hub and the status report start once login has stored the token.
+            await _signalRService.Initialize();
+            StartSync();
+
             await GetReaders();
         }
 

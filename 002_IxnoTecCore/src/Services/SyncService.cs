@@ -85,7 +85,7 @@ namespace IxnoTec.Core.Services
                     _settingsService.AppSettings.ReaderSyncInterval = e.ReaderSyncTime;
                     _settingsService.AppSettings.BatchSize = e.SerialSyncBatch;
                     _settingsService.AppSettings.MarkSoldBatchSize = e.MarkSoldSyncBatch;
-                    _settingsService.AppSettings.EnableLocalSync = e.EnableSerialSync;
+                    _settingsService.AppSettings.EnableSerialSync = e.EnableSerialSync;
                     _settingsService.AppSettings.EnableMarkSoldSync = e.EnableMarkSoldSync;
                     _settingsService.AppSettings.EnableReaderStatusSync = e.EnableReaderStatusSync;
                     _settingsService.AppSettings.EnableBrandSync = e.EnableBrandSync;
