@@ -544,7 +544,7 @@ namespace IxnoTec.Core.Services
         {
             try
             {
-                _logService.LogReader("CheckRfidConnection", "Checking RFID reader connection status...");
+                Log("Checking RFID reader connection status...");
                 // Only readers still held in the station lists are checked. Readers replaced here
                 // are not added to the flat reader list, which keeps the original objects.
                 List<ReaderModel> disconnect_list = this._stations.SelectMany(x => x.Readers).Where(r => !r.IsConnected).ToList();
@@ -592,7 +592,7 @@ namespace IxnoTec.Core.Services
         {
             try
             {
-                _logService.LogReader("SyncRfidConnection", "Syncing RFID reader connection status...");
+                Log("Syncing RFID reader connection status...");
                 List<ReaderModel> reader_list = this._stations.SelectMany(x => x.Readers).ToList();
                 RfidReaderStatusPost dto = new RfidReaderStatusPost();
                 

@@ -9,7 +9,7 @@ using IxnoTec.Core.Services;
 using IxnoTec.UI.Helpers;
 using IxnoTec.UI.Services;
 using IxnoTec.UI.ViewModels;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace IxnoTec.UI.Windows

@@ -1,0 +1,21 @@
+using System.Windows;
+
+namespace IxnoTec.UI.Views
+{
+    /// <summary>
+    /// Lists the ReceiveReaderLog lines the service sends about the RFID readers.
+    /// </summary>
+    public partial class ReaderUserControl : LogUserControl
+    {
+        public ReaderUserControl()
+        {
+            InitializeComponent();
+            Listen("ReceiveReaderLog", logList);
+        }
+
+        private void clearBtn_Click(object sender, RoutedEventArgs e)
+        {
+            ClearLines();
+        }
+    }
+}

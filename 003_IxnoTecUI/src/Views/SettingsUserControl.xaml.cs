@@ -1,0 +1,131 @@
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using IxnoTec.Core.Services;
+using IxnoTec.UI.CustomMessageBox;
+using IxnoTec.UI.Helpers;
+using JsonDataClass.Mongo;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace IxnoTec.UI.Views
+{
+    /// <summary>
+    /// Edits the a_app_settings fields that the service reads and only this view writes: the store
+    /// code and the Nedap event subscription. Every other field is left as the database holds it.
+    /// </summary>
+    public partial class SettingsUserControl : UserControl
+    {
+        private readonly SettingsService _settingsService;
+        private readonly LogService _logService;
+
+        public SettingsUserControl(AppSettings appSettings)
+        {
+            InitializeComponent();
+            _settingsService = App.Services.GetRequiredService<SettingsService>();
+            _logService = App.Services.GetRequiredService<LogService>();
+            ShowSettings(appSettings);
+        }
+
+        private void ShowSettings(AppSettings appSettings)
+        {
+            storeCodeTxtBox.Text = appSettings?.StoreCode ?? string.Empty;
+            eventUrlTxtBox.Text = appSettings?.EventWebSocketURL ?? string.Empty;
+            eventTokenTxtBox.Text = appSettings?.EventWebSocketAuthToken ?? string.Empty;
+            enableEventCheckBox.IsChecked = appSettings?.EnableEventSubscription ?? false;
+        }
+
+        private async void saveBtn_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                eventUrlBorder.BorderBrush = Brushes.Gray;
+
+                string storeCode = storeCodeTxtBox.Text.Trim();
+                string eventUrl = eventUrlTxtBox.Text.Trim();
+                string eventToken = eventTokenTxtBox.Text.Trim();
+                bool enableEvent = enableEventCheckBox.IsChecked == true;
+
+                // The service builds ws://<this value>/api/v2/events, so only a host and port fit.
+                if (eventUrl.Contains("://") || eventUrl.Contains('/'))
+                {
+                    eventUrlBorder.BorderBrush = Brushes.Red;
+                    AlertHelper.ShowAlert("Settings", "Enter only the host and port of the event WebSocket, for example 192.168.1.20:8080.", false);
+                    return;
+                }
+                if (enableEvent && string.IsNullOrEmpty(eventUrl))
+                {
+                    eventUrlBorder.BorderBrush = Brushes.Red;
+                    AlertHelper.ShowAlert("Settings", "The event subscription needs the event WebSocket host.", false);
+                    return;
+                }
+
+                saveBtn.IsEnabled = false;
+                saveBtnText.Text = "Saving...";
+
+                // The document is read again just before the write, so the tokens and sync fields
+                // the service wrote meanwhile are kept. MongoDB is read synchronously inside the
+                // settings service, so this runs off the UI thread.
+                bool saved = await Task.Run(async () =>
+                {
+                    await _settingsService.LoadAsync();
+                    if (_settingsService.AppSettings == null)
+                    {
+                        return false;
+                    }
+
+                    _settingsService.AppSettings.StoreCode = storeCode;
+                    _settingsService.AppSettings.EventWebSocketURL = eventUrl;
+                    _settingsService.AppSettings.EventWebSocketAuthToken = eventToken;
+                    _settingsService.AppSettings.EnableEventSubscription = enableEvent;
+                    await _settingsService.WriteAsync();
+                    return true;
+                });
+
+                if (!saved)
+                {
+                    AlertHelper.ShowAlert("Settings", "No server settings are saved yet. Save the server settings first.", false);
+                    return;
+                }
+
+                _logService.LogUI("saveBtn_Click", "Sync settings saved");
+                ShowSettings(_settingsService.AppSettings);
+                RestartService();
+            }
+            catch (Exception ex)
+            {
+                _logService.LogUIError("saveBtn_Click", ex);
+                AlertHelper.ShowAlert("Settings", "The settings could not be saved: " + ex.Message, false);
+            }
+            finally
+            {
+                saveBtn.IsEnabled = true;
+                saveBtnText.Text = "Save";
+            }
+        }
+
+        /// <summary>
+        /// The service keeps the settings it loaded at start and writes its own copy back on its
+        /// next login or sync, so it is restarted at once to take the saved values.
+        /// </summary>
+        private void RestartService()
+        {
+            if (!ServiceHelper.ServiceExists())
+            {
+                AlertHelper.ShowAlert("Settings", "Settings saved. The service is not installed, so nothing was restarted.", false);
+                return;
+            }
+
+            if (ServiceHelper.RestartService())
+            {
+                _logService.LogUI("RestartService", "Service restart command sent");
+                AlertHelper.ShowAlert("Settings", "Settings saved. The service is restarting to use them.", false);
+            }
+            else
+            {
+                AlertHelper.ShowAlert("Settings", "Settings saved, but admin access was denied, so the service was not restarted. Restart it to use the new settings.", false);
+            }
+        }
+    }
+}
