@@ -97,6 +97,11 @@ namespace CloudStub
         /// When true the mark-sold and anti-theft uploads answer Success false, Message "Rejected".
         /// </summary>
         public bool RejectPostings { get; set; }
+
+        /// <summary>
+        /// How many postings were refused while RejectPostings was on.
+        /// </summary>
+        public int RejectedPostings { get; set; }
         /// <summary>
         /// The settings route handed out at login (AuthHeader.GetMiddlewareSettingsApi).
         /// </summary>

@@ -319,6 +319,7 @@ namespace CloudStub
             }
             if (data.RejectPostings)
             {
+                data.Change(d => d.RejectedPostings++);
                 await Send(ctx, new JsonPostingResponse { Success = false, Message = "Rejected" });
                 return;
             }

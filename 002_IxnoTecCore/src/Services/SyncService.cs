@@ -506,6 +506,7 @@ namespace IxnoTec.Core.Services
                     ts.Cancel();
 
                 ts = new CancellationTokenSource();
+                var token = ts.Token;
 
                 _ = Task.Run(async () =>
                 {
@@ -527,11 +528,15 @@ namespace IxnoTec.Core.Services
 
                             // SyncInterval is in seconds. It is read each cycle, so an interval
                             // sent from the cloud takes effect on the next wait.
-                            await Task.Delay(_settingsService.AppSettings.SyncInterval * 1000, ts.Token);
-                            if (ts.Token.IsCancellationRequested)
+                            await Task.Delay(_settingsService.AppSettings.SyncInterval * 1000, token);
+                            if (token.IsCancellationRequested)
                             {
                                 break;
                             }
+                        }
+                        catch (OperationCanceledException) when (token.IsCancellationRequested)
+                        {
+                            break;
                         }
                         catch (Exception ex)
                         {
