@@ -317,7 +317,7 @@ namespace IxnoTec.Core.Services
 
                             if (rfid_event != null)
                             {
-                                epc_listing.Add(new Tuple<string, bool, bool, DateTime>(rfid_event.epc, true, true, rfid_event.time)); // True triggered alarm
+                                epc_listing.Add(new Tuple<string, bool, bool, DateTime>(rfid_event.epc, true, true, rfid_event.time.ToLocalTime())); // True triggered alarm; the reader sends UTC, the counters use local time
                             }
 
                             if (epc_listing.Any())
