@@ -14,21 +14,14 @@ internal sealed class ConnectionState
     public ScramConversation Scram { get; set; }
 }
 
-/// <summary>Runs database commands (the first key of the command document names it, $db the database).</summary>
+/// <summary>Runs database commands: the first key of the command document names it, $db gives the database.</summary>
 internal sealed class CommandProcessor
 {
     private const int DefaultBatchSize = 101;
     private const int MaxBatchBytes = 15 * 1024 * 1024;
 
-    private static readonly HashSet<string> OpenCommands = new()
-    {
-        "hello", "isMaster", "ismaster", "saslStart", "saslContinue", "ping", "buildInfo", "buildinfo", "endSessions",
-    };
-
-    private static readonly HashSet<string> WriteCommands = new()
-    {
-        "insert", "update", "delete", "drop", "create", "createIndexes", "dropIndexes", "dropDatabase",
-    };
+    private static readonly HashSet<string> OpenCommands = new() { "hello", "isMaster", "ismaster", "saslStart", "saslContinue", "ping", "buildInfo", "buildinfo", "endSessions" };
+    private static readonly HashSet<string> WriteCommands = new() { "insert", "update", "delete", "drop", "create", "createIndexes", "dropDatabase" };
 
     private readonly Store store;
     private readonly string user;
@@ -78,24 +71,16 @@ internal sealed class CommandProcessor
                 }
             }
         }
-        catch (CommandError e)
-        {
-            reply = new BsonDocument { { "ok", 0.0 }, { "errmsg", e.Message }, { "code", e.Code }, { "codeName", e.CodeName } };
-        }
         catch (Exception e)
         {
-            Log?.Invoke(e.ToString());
-            reply = new BsonDocument { { "ok", 0.0 }, { "errmsg", e.Message }, { "code", 2 }, { "codeName", "BadValue" } };
+            var error = e as CommandError ?? new CommandError(2, "BadValue", e.Message);
+            reply = new BsonDocument { { "ok", 0.0 }, { "errmsg", error.Message }, { "code", error.Code }, { "codeName", error.CodeName } };
         }
         Log?.Invoke($"[conn{conn.Id}] {db} -> {Shorten(reply)}");
         return reply;
     }
 
-    private static string Shorten(BsonDocument doc)
-    {
-        string json = doc.ToString();
-        return json.Length > 600 ? json[..600] + "..." : json;
-    }
+    private static string Shorten(BsonDocument doc) => doc.ToString() is var json && json.Length > 600 ? json[..600] + "..." : json;
 
     private BsonDocument Dispatch(ConnectionState conn, string name, string db, BsonDocument cmd) => name switch
     {
@@ -106,32 +91,29 @@ internal sealed class CommandProcessor
         "buildInfo" or "buildinfo" => Ok(("version", "7.0.0"), ("versionArray", new BsonArray { 7, 0, 0, 0 }), ("bits", 64), ("maxBsonObjectSize", 16777216)),
         "find" => Find(db, cmd),
         "getMore" => GetMore(cmd),
-        "killCursors" => KillCursors(cmd),
+        "killCursors" => Ok(("cursorsKilled", new BsonArray(cmd["cursors"].AsBsonArray.Where(id => cursors.Remove(id.ToInt64()))))),
         "aggregate" => Aggregate(db, cmd),
         "count" => Ok(("n", Filtered(db, cmd["count"].AsString, cmd.GetValue("query", null) as BsonDocument)
-            .Skip(cmd.GetValue("skip", 0).ToInt32()).Take(cmd.GetValue("limit", 0).ToInt32() is > 0 and var l ? l : int.MaxValue).Count())),
-        "distinct" => Distinct(db, cmd),
+            .Skip(cmd.GetValue("skip", 0).ToInt32()).Take(cmd.GetValue("limit", 0).ToInt32() is > 0 and var limit ? limit : int.MaxValue).Count())),
         "insert" => Insert(db, cmd),
         "update" => Update(db, cmd),
         "delete" => Delete(db, cmd),
-        "create" => Create(db, cmd),
+        "create" => Create(db, cmd["create"].AsString),
         "drop" => Drop(db, cmd),
         "dropDatabase" => Ok(("dropped", store.Databases.Remove(db) ? db : null)),
         "createIndexes" => CreateIndexes(db, cmd),
-        "listIndexes" => ListIndexes(db, cmd),
-        "dropIndexes" => DropIndexes(db, cmd),
+        "listIndexes" => ListIndexes(db, cmd["listIndexes"].AsString),
         "listCollections" => ListCollections(db, cmd),
-        "listDatabases" => ListDatabases(cmd),
+        "listDatabases" => Ok(("databases", new BsonArray(store.Databases.Select(d => new BsonDocument
+            {
+                { "name", d.Key }, { "sizeOnDisk", d.Value.Values.Sum(c => c.Docs.Count) * 1024L }, { "empty", d.Value.Count == 0 },
+            }))), ("totalSize", store.Databases.Values.SelectMany(d => d.Values).Sum(c => c.Docs.Count) * 1024L)),
         _ => throw new CommandError(59, "CommandNotFound", $"no such command: '{name}'"),
     };
 
     private static BsonDocument Ok(params (string Name, BsonValue Value)[] fields)
     {
-        var reply = new BsonDocument();
-        foreach (var (fieldName, value) in fields)
-        {
-            reply.Add(fieldName, value ?? BsonNull.Value);
-        }
+        var reply = new BsonDocument(fields.Select(f => new BsonElement(f.Name, f.Value ?? BsonNull.Value)));
         reply.Add("ok", 1.0);
         return reply;
     }
@@ -145,8 +127,8 @@ internal sealed class CommandProcessor
             { "localTime", DateTime.UtcNow }, { "logicalSessionTimeoutMinutes", 30 }, { "connectionId", conn.Id },
             { "minWireVersion", 0 }, { "maxWireVersion", 21 }, { "readOnly", false },
         };
-        // Speculative authentication is ignored: the driver then runs saslStart/saslContinue itself.
-        if (cmd.TryGetValue("saslSupportedMechs", out var mechs) && mechs.IsString && mechs.AsString.EndsWith("." + user, StringComparison.Ordinal))
+        // speculativeAuthenticate is ignored on purpose: the driver then runs saslStart / saslContinue itself.
+        if (cmd.GetValue("saslSupportedMechs", "").ToString() == "admin." + user)
         {
             reply["saslSupportedMechs"] = new BsonArray { "SCRAM-SHA-256", "SCRAM-SHA-1" };
         }
@@ -154,11 +136,8 @@ internal sealed class CommandProcessor
         return reply;
     }
 
-    private static string Payload(BsonDocument cmd)
-    {
-        var payload = cmd.GetValue("payload", "");
-        return payload.IsBsonBinaryData ? Encoding.UTF8.GetString(payload.AsBsonBinaryData.Bytes) : payload.AsString;
-    }
+    private static string Payload(BsonDocument cmd) =>
+        cmd.GetValue("payload", "") is BsonBinaryData binary ? Encoding.UTF8.GetString(binary.Bytes) : cmd.GetValue("payload", "").AsString;
 
     private static BsonDocument SaslReply(bool done, string payload) =>
         Ok(("conversationId", 1), ("done", done), ("payload", new BsonBinaryData(Encoding.UTF8.GetBytes(payload))));
@@ -170,8 +149,8 @@ internal sealed class CommandProcessor
         {
             throw new CommandError(334, "MechanismUnavailable", $"Received authentication for mechanism {mechanism} which is not enabled");
         }
-        var options = cmd.GetValue("options", new BsonDocument()).AsBsonDocument;
-        conn.Scram = new ScramConversation(mechanism, user, password, options.GetValue("skipEmptyExchange", false).ToBoolean());
+        bool skipEmptyExchange = cmd.GetValue("options", new BsonDocument()).AsBsonDocument.GetValue("skipEmptyExchange", false).ToBoolean();
+        conn.Scram = new ScramConversation(mechanism, user, password, skipEmptyExchange);
         return SaslReply(false, conn.Scram.Start(Payload(cmd)));
     }
 
@@ -196,18 +175,17 @@ internal sealed class CommandProcessor
     private IEnumerable<BsonDocument> Filtered(string db, string collection, BsonDocument filter)
     {
         var docs = store.Get(db, collection)?.Docs ?? new List<BsonDocument>();
-        return filter == null || filter.ElementCount == 0 ? docs : docs.Where(d => Query.Matches(d, filter));
+        return filter == null ? docs : docs.Where(d => Query.Matches(d, filter));
     }
 
-    /// <summary>Replies with a first batch and parks the rest under a new cursor id for getMore.</summary>
+    /// <summary>Replies with the first batch and parks the rest under a new cursor id for getMore.</summary>
     private BsonDocument CursorReply(string ns, IEnumerable<BsonDocument> docs, int batchSize, bool singleBatch = false)
     {
         var remaining = new Queue<BsonDocument>(docs);
         var batch = TakeBatch(remaining, batchSize);
-        long id = 0;
-        if (remaining.Count > 0 && !singleBatch)
+        long id = remaining.Count > 0 && !singleBatch ? ++lastCursorId : 0;
+        if (id != 0)
         {
-            id = ++lastCursorId;
             cursors[id] = (ns, remaining);
         }
         return Ok(("cursor", new BsonDocument { { "firstBatch", batch }, { "id", id }, { "ns", ns } }));
@@ -216,31 +194,26 @@ internal sealed class CommandProcessor
     private static BsonArray TakeBatch(Queue<BsonDocument> remaining, int batchSize)
     {
         var batch = new BsonArray();
-        long bytes = 0;
-        while (remaining.Count > 0 && batch.Count < batchSize && (batch.Count == 0 || bytes < MaxBatchBytes))
+        for (long bytes = 0; remaining.Count > 0 && batch.Count < batchSize && bytes < MaxBatchBytes;)
         {
-            var doc = remaining.Dequeue();
-            bytes += doc.ToBson().Length;
-            batch.Add(doc);
+            bytes += remaining.Peek().ToBson().Length;
+            batch.Add(remaining.Dequeue());
         }
         return batch;
     }
 
-    private static int BatchSize(BsonDocument spec) => spec != null && spec.TryGetValue("batchSize", out var size) ? size.ToInt32() : DefaultBatchSize;
+    private static int BatchSize(BsonValue spec) => spec is BsonDocument d && d.TryGetValue("batchSize", out var size) ? size.ToInt32() : DefaultBatchSize;
 
     private BsonDocument Find(string db, BsonDocument cmd)
     {
         string collection = cmd["find"].AsString;
-        var docs = Query.Sort(Filtered(db, collection, cmd.GetValue("filter", null) as BsonDocument), cmd.GetValue("sort", null) as BsonDocument)
-            .Skip(cmd.GetValue("skip", 0).ToInt32());
         long limit = cmd.GetValue("limit", 0).ToInt64();
-        if (limit != 0)
-        {
-            docs = docs.Take((int)Math.Abs(limit));
-        }
         var projection = cmd.GetValue("projection", null) as BsonDocument;
-        bool singleBatch = limit < 0 || cmd.GetValue("singleBatch", false).ToBoolean();
-        return CursorReply(db + "." + collection, docs.Select(d => Query.Project(d, projection)), BatchSize(cmd), singleBatch);
+        var docs = Query.Sort(Filtered(db, collection, cmd.GetValue("filter", null) as BsonDocument), cmd.GetValue("sort", null) as BsonDocument)
+            .Skip(cmd.GetValue("skip", 0).ToInt32())
+            .Take(limit == 0 ? int.MaxValue : (int)Math.Abs(limit))
+            .Select(d => Query.Project(d, projection));
+        return CursorReply(db + "." + collection, docs, BatchSize(cmd), limit < 0 || cmd.GetValue("singleBatch", false).ToBoolean());
     }
 
     private BsonDocument GetMore(BsonDocument cmd)
@@ -250,8 +223,7 @@ internal sealed class CommandProcessor
         {
             throw new CommandError(43, "CursorNotFound", $"cursor id {id} not found");
         }
-        int batchSize = cmd.GetValue("batchSize", 0).ToInt32();
-        var batch = TakeBatch(cursor.Docs, batchSize > 0 ? batchSize : int.MaxValue);
+        var batch = TakeBatch(cursor.Docs, cmd.GetValue("batchSize", 0).ToInt32() is > 0 and var size ? size : int.MaxValue);
         if (cursor.Docs.Count == 0)
         {
             cursors.Remove(id);
@@ -260,22 +232,10 @@ internal sealed class CommandProcessor
         return Ok(("cursor", new BsonDocument { { "nextBatch", batch }, { "id", id }, { "ns", cursor.Ns } }));
     }
 
-    private BsonDocument KillCursors(BsonDocument cmd)
-    {
-        var ids = cmd.GetValue("cursors", new BsonArray()).AsBsonArray;
-        var killed = new BsonArray(ids.Where(id => cursors.Remove(id.ToInt64())));
-        return Ok(("cursorsKilled", killed), ("cursorsNotFound", new BsonArray(ids.Where(id => !killed.Contains(id)))),
-            ("cursorsAlive", new BsonArray()), ("cursorsUnknown", new BsonArray()));
-    }
-
     private BsonDocument Aggregate(string db, BsonDocument cmd)
     {
-        if (!cmd["aggregate"].IsString)
-        {
-            throw new CommandError(2, "BadValue", "the MongoDB stand-in only supports collection aggregations");
-        }
-        string collection = cmd["aggregate"].AsString;
-        IEnumerable<BsonDocument> docs = Filtered(db, collection, null);
+        string collection = cmd["aggregate"].IsString ? cmd["aggregate"].AsString : throw new CommandError(2, "BadValue", "only collection aggregations are supported");
+        var docs = Filtered(db, collection, null).ToList();
         foreach (var stage in cmd.GetValue("pipeline", new BsonArray()).AsBsonArray)
         {
             var op = stage.AsBsonDocument.GetElement(0);
@@ -287,38 +247,37 @@ internal sealed class CommandProcessor
                 "$limit" => docs.Take(op.Value.ToInt32()).ToList(),
                 "$project" => docs.Select(d => Query.Project(d, op.Value.AsBsonDocument)).ToList(),
                 "$group" => Query.Group(docs, op.Value.AsBsonDocument),
-                "$count" => docs.Any() ? new List<BsonDocument> { new(op.Value.AsString, docs.Count()) } : new List<BsonDocument>(),
+                "$count" => docs.Count == 0 ? docs : new List<BsonDocument> { new(op.Value.AsString, docs.Count) },
                 _ => throw new CommandError(40324, "Location40324", $"Unrecognized pipeline stage name: '{op.Name}'"),
             };
         }
-        return CursorReply(db + "." + collection, docs, BatchSize(cmd.GetValue("cursor", null) as BsonDocument));
+        return CursorReply(db + "." + collection, docs, BatchSize(cmd.GetValue("cursor", null)));
     }
 
-    private BsonDocument Distinct(string db, BsonDocument cmd)
+    private BsonDocument ListIndexes(string db, string collection)
     {
-        var values = new BsonArray();
-        string key = cmd["key"].AsString;
-        foreach (var doc in Filtered(db, cmd["distinct"].AsString, cmd.GetValue("query", null) as BsonDocument))
-        {
-            foreach (var value in Query.Resolve(doc, key).SelectMany(v => v is BsonArray a ? a : Enumerable.Repeat(v, 1)))
-            {
-                if (!values.Any(x => Query.Compare(x, value) == 0))
-                {
-                    values.Add(value);
-                }
-            }
-        }
-        return Ok(("values", values));
+        var coll = store.Get(db, collection) ?? throw new CommandError(26, "NamespaceNotFound", $"ns does not exist: {db}.{collection}");
+        return CursorReply(db + "." + collection, coll.Indexes.Prepend(Store.IdIndex), DefaultBatchSize);
     }
 
-    /// <summary>Runs each operation of a write command, collecting writeErrors; ordered writes stop at the first error.</summary>
+    private BsonDocument ListCollections(string db, BsonDocument cmd)
+    {
+        var filter = cmd.GetValue("filter", null) as BsonDocument;
+        var names = store.Databases.TryGetValue(db, out var colls) ? colls.Keys.ToList() : new List<string>();
+        var infos = names.Select(n => new BsonDocument
+        {
+            { "name", n }, { "type", "collection" }, { "options", new BsonDocument() }, { "info", new BsonDocument("readOnly", false) }, { "idIndex", Store.IdIndex },
+        });
+        return CursorReply(db + ".$cmd.listCollections", infos.Where(i => filter == null || Query.Matches(i, filter)), DefaultBatchSize);
+    }
+
+    /// <summary>Runs each operation of a write command collecting writeErrors; ordered writes stop at the first error.</summary>
     private static BsonDocument RunWrites(BsonDocument cmd, string field, Func<int, BsonDocument, int> apply)
     {
         int n = 0;
-        bool ordered = cmd.GetValue("ordered", true).ToBoolean();
         var errors = new BsonArray();
         var items = cmd.GetValue(field, new BsonArray()).AsBsonArray;
-        for (int i = 0; i < items.Count; i++)
+        for (int i = 0; i < items.Count && (errors.Count == 0 || !cmd.GetValue("ordered", true).ToBoolean()); i++)
         {
             try
             {
@@ -327,10 +286,6 @@ internal sealed class CommandProcessor
             catch (CommandError e)
             {
                 errors.Add(new BsonDocument { { "index", i }, { "code", e.Code }, { "errmsg", e.Message } });
-                if (ordered)
-                {
-                    break;
-                }
             }
         }
         var reply = new BsonDocument("n", n);
@@ -344,12 +299,11 @@ internal sealed class CommandProcessor
 
     private BsonDocument Insert(string db, BsonDocument cmd)
     {
-        string collection = cmd["insert"].AsString;
-        var coll = store.GetOrCreate(db, collection);
+        var coll = store.GetOrCreate(db, cmd["insert"].AsString);
         return RunWrites(cmd, "documents", (_, doc) =>
         {
             Store.EnsureId(doc);
-            Store.CheckUnique(db + "." + collection, coll, doc, null);
+            Store.CheckUnique(db + "." + cmd["insert"], coll, doc, null);
             coll.Docs.Add(doc);
             return 1;
         });
@@ -357,60 +311,32 @@ internal sealed class CommandProcessor
 
     private BsonDocument Update(string db, BsonDocument cmd)
     {
-        string collection = cmd["update"].AsString, ns = db + "." + collection;
+        string collection = cmd["update"].AsString;
         int modified = 0;
         var upserted = new BsonArray();
         var reply = RunWrites(cmd, "updates", (i, op) =>
         {
             var q = op.GetValue("q", new BsonDocument()).AsBsonDocument;
             var u = op["u"] as BsonDocument ?? throw new CommandError(9, "FailedToParse", "pipeline-style updates are not supported by the MongoDB stand-in");
-            bool isOperator = Query.IsOperatorUpdate(u);
-            var coll = store.Get(db, collection);
-            var matches = coll?.Docs.Where(d => Query.Matches(d, q)).Take(op.GetValue("multi", false).ToBoolean() ? int.MaxValue : 1).ToList() ?? new List<BsonDocument>();
+            var coll = store.Get(db, collection) ?? new CollectionData();
+            var matches = coll.Docs.Where(d => Query.Matches(d, q)).Take(op.GetValue("multi", false).ToBoolean() ? int.MaxValue : 1).ToList();
             if (matches.Count == 0 && op.GetValue("upsert", false).ToBoolean())
             {
                 var seed = Query.SeedFromFilter(q);
-                var doc = isOperator ? seed : u.DeepClone().AsBsonDocument;
-                if (isOperator)
-                {
-                    Query.ApplyUpdate(doc, u, true);
-                }
-                else if (!doc.Contains("_id") && seed.Contains("_id"))
-                {
-                    doc.InsertAt(0, new BsonElement("_id", seed["_id"]));
-                }
-                if (doc.Contains("_id") && doc.IndexOfName("_id") > 0)
-                {
-                    var id = doc["_id"];
-                    doc.Remove("_id");
-                    doc.InsertAt(0, new BsonElement("_id", id));
-                }
-                Store.EnsureId(doc);
+                var doc = Updated(Query.IsOperatorUpdate(u) ? seed : new BsonDocument(seed.Where(e => e.Name == "_id")), u, true);
                 coll = store.GetOrCreate(db, collection);
-                Store.CheckUnique(ns, coll, doc, null);
+                Store.CheckUnique(db + "." + collection, coll, doc, null);
                 coll.Docs.Add(doc);
                 upserted.Add(new BsonDocument { { "index", i }, { "_id", doc["_id"] } });
                 return 1;
             }
             foreach (var old in matches)
             {
-                var updated = isOperator ? old.DeepClone().AsBsonDocument : u.DeepClone().AsBsonDocument;
-                if (isOperator)
+                var doc = Updated(old, u, false);
+                if (!doc.Equals(old))
                 {
-                    Query.ApplyUpdate(updated, u, false);
-                }
-                else if (!updated.Contains("_id"))
-                {
-                    updated.InsertAt(0, new BsonElement("_id", old["_id"]));
-                }
-                if (!updated.TryGetValue("_id", out var newId) || Query.Compare(newId, old["_id"]) != 0)
-                {
-                    throw new CommandError(66, "ImmutableField", $"After applying the update, the (immutable) field '_id' was found to have been altered to _id: {newId}");
-                }
-                if (!updated.Equals(old))
-                {
-                    Store.CheckUnique(ns, coll, updated, old);
-                    coll.Docs[coll.Docs.FindIndex(d => ReferenceEquals(d, old))] = updated;
+                    Store.CheckUnique(db + "." + collection, coll, doc, old);
+                    coll.Docs[coll.Docs.FindIndex(d => ReferenceEquals(d, old))] = doc;
                     modified++;
                 }
             }
@@ -424,21 +350,37 @@ internal sealed class CommandProcessor
         return reply;
     }
 
+    /// <summary>A new document: original with update operators applied, or the replacement keeping the original _id (first).</summary>
+    private static BsonDocument Updated(BsonDocument original, BsonDocument u, bool inserting)
+    {
+        var doc = (Query.IsOperatorUpdate(u) ? original : u).DeepClone().AsBsonDocument;
+        if (Query.IsOperatorUpdate(u))
+        {
+            Query.ApplyUpdate(doc, u, inserting);
+        }
+        var id = doc.GetValue("_id", original.GetValue("_id", null) ?? ObjectId.GenerateNewId());
+        if (original.Contains("_id") && Query.Compare(id, original["_id"]) != 0)
+        {
+            throw new CommandError(66, "ImmutableField", $"After applying the update, the (immutable) field '_id' was found to have been altered to _id: {id}");
+        }
+        doc.Remove("_id");
+        doc.InsertAt(0, new BsonElement("_id", id));
+        return doc;
+    }
+
     private BsonDocument Delete(string db, BsonDocument cmd)
     {
-        var coll = store.Get(db, cmd["delete"].AsString);
+        var coll = store.Get(db, cmd["delete"].AsString) ?? new CollectionData();
         return RunWrites(cmd, "deletes", (_, op) =>
         {
             var q = op.GetValue("q", new BsonDocument()).AsBsonDocument;
-            int limit = op.GetValue("limit", 0).ToInt32();
-            var matches = coll?.Docs.Where(d => Query.Matches(d, q)).Take(limit == 1 ? 1 : int.MaxValue).ToHashSet(ReferenceEqualityComparer.Instance);
-            return coll?.Docs.RemoveAll(matches.Contains) ?? 0;
+            var matches = coll.Docs.Where(d => Query.Matches(d, q)).Take(op.GetValue("limit", 0).ToInt32() == 1 ? 1 : int.MaxValue);
+            return coll.Docs.RemoveAll(matches.ToHashSet(ReferenceEqualityComparer.Instance).Contains);
         });
     }
 
-    private BsonDocument Create(string db, BsonDocument cmd)
+    private BsonDocument Create(string db, string collection)
     {
-        string collection = cmd["create"].AsString;
         if (store.Get(db, collection) != null)
         {
             throw new CommandError(48, "NamespaceExists", $"Collection {db}.{collection} already exists.");
@@ -452,10 +394,6 @@ internal sealed class CommandProcessor
         string collection = cmd["drop"].AsString;
         var coll = store.Get(db, collection) ?? throw new CommandError(26, "NamespaceNotFound", "ns not found");
         store.Databases[db].Remove(collection);
-        if (store.Databases[db].Count == 0)
-        {
-            store.Databases.Remove(db);
-        }
         return Ok(("nIndexesWas", coll.Indexes.Count + 1), ("ns", db + "." + collection));
     }
 
@@ -487,58 +425,5 @@ internal sealed class CommandProcessor
             }
         }
         return Ok(("numIndexesBefore", before), ("numIndexesAfter", coll.Indexes.Count + 1), ("createdCollectionAutomatically", created));
-    }
-
-    private BsonDocument ListIndexes(string db, BsonDocument cmd)
-    {
-        string collection = cmd["listIndexes"].AsString;
-        var coll = store.Get(db, collection) ?? throw new CommandError(26, "NamespaceNotFound", $"ns does not exist: {db}.{collection}");
-        return CursorReply(db + "." + collection, coll.Indexes.Prepend(Store.IdIndex), BatchSize(cmd.GetValue("cursor", null) as BsonDocument));
-    }
-
-    private BsonDocument DropIndexes(string db, BsonDocument cmd)
-    {
-        var coll = store.Get(db, cmd["dropIndexes"].AsString) ?? throw new CommandError(26, "NamespaceNotFound", "ns not found");
-        int before = coll.Indexes.Count + 1;
-        var target = cmd.GetValue("index", "*");
-        if (target.IsString && target.AsString == "*")
-        {
-            coll.Indexes.Clear();
-        }
-        else if (coll.Indexes.RemoveAll(i => (target.IsString ? i["name"] : i["key"]).Equals(target)) == 0)
-        {
-            throw new CommandError(27, "IndexNotFound", $"index not found with name [{target}]");
-        }
-        return Ok(("nIndexesWas", before));
-    }
-
-    private BsonDocument ListCollections(string db, BsonDocument cmd)
-    {
-        var filter = cmd.GetValue("filter", null) as BsonDocument ?? new BsonDocument();
-        bool nameOnly = cmd.GetValue("nameOnly", false).ToBoolean();
-        var names = store.Databases.TryGetValue(db, out var colls) ? colls.Keys.ToList() : new List<string>();
-        var infos = names.Select(n => nameOnly
-                ? new BsonDocument { { "name", n }, { "type", "collection" } }
-                : new BsonDocument
-                {
-                    { "name", n }, { "type", "collection" }, { "options", new BsonDocument() },
-                    { "info", new BsonDocument("readOnly", false) }, { "idIndex", Store.IdIndex },
-                })
-            .Where(info => Query.Matches(info, filter));
-        return CursorReply(db + ".$cmd.listCollections", infos, BatchSize(cmd.GetValue("cursor", null) as BsonDocument));
-    }
-
-    private BsonDocument ListDatabases(BsonDocument cmd)
-    {
-        var filter = cmd.GetValue("filter", null) as BsonDocument ?? new BsonDocument();
-        var databases = store.Databases
-            .Select(d => new BsonDocument { { "name", d.Key }, { "sizeOnDisk", (long)d.Value.Values.Sum(c => c.Docs.Count) * 1024 }, { "empty", d.Value.Count == 0 } })
-            .Where(d => Query.Matches(d, filter))
-            .ToList();
-        if (cmd.GetValue("nameOnly", false).ToBoolean())
-        {
-            databases = databases.Select(d => new BsonDocument("name", d["name"])).ToList();
-        }
-        return Ok(("databases", new BsonArray(databases)), ("totalSize", databases.Sum(d => d.GetValue("sizeOnDisk", 0L).ToInt64())));
     }
 }

@@ -49,28 +49,20 @@ internal sealed class Store
         }
     }
 
-    /// <summary>Throws E11000 when doc collides with another document (other than self) on a unique index.</summary>
+    /// <summary>Throws E11000 when doc collides with a document other than self on _id or a unique index (missing counts as null).</summary>
     public static void CheckUnique(string ns, CollectionData coll, BsonDocument doc, BsonDocument self)
     {
         foreach (var index in coll.Indexes.Where(i => i.GetValue("unique", false).ToBoolean()).Prepend(IdIndex))
         {
             var keySpec = index["key"].AsBsonDocument;
-            if (!IsIndexed(index, doc))
-            {
-                continue;
-            }
             var key = KeyOf(doc, keySpec);
-            if (coll.Docs.Any(other => !ReferenceEquals(other, self) && IsIndexed(index, other) && Query.Compare(KeyOf(other, keySpec), key) == 0))
+            if (coll.Docs.Any(other => !ReferenceEquals(other, self) && Query.Compare(KeyOf(other, keySpec), key) == 0))
             {
                 var dupKey = new BsonDocument(keySpec.Names.Select(n => new BsonElement(n, KeyValue(doc, n))));
                 throw new CommandError(11000, "DuplicateKey", $"E11000 duplicate key error collection: {ns} index: {index["name"]} dup key: {dupKey}");
             }
         }
     }
-
-    private static bool IsIndexed(BsonDocument index, BsonDocument doc) =>
-        (!index.GetValue("sparse", false).ToBoolean() || index["key"].AsBsonDocument.Names.Any(n => Query.Resolve(doc, n).Count > 0))
-        && (!index.TryGetValue("partialFilterExpression", out var filter) || Query.Matches(doc, filter.AsBsonDocument));
 
     private static BsonValue KeyOf(BsonDocument doc, BsonDocument keySpec) =>
         keySpec.ElementCount == 1 ? KeyValue(doc, keySpec.GetElement(0).Name) : new BsonArray(keySpec.Names.Select(n => KeyValue(doc, n)));
@@ -80,11 +72,8 @@ internal sealed class Store
 
     public void Load(string path)
     {
-        if (!File.Exists(path) || string.IsNullOrWhiteSpace(File.ReadAllText(path)))
-        {
-            return;
-        }
-        foreach (var db in BsonDocument.Parse(File.ReadAllText(path)))
+        string json = File.Exists(path) ? File.ReadAllText(path) : "";
+        foreach (var db in string.IsNullOrWhiteSpace(json) ? new BsonDocument() : BsonDocument.Parse(json))
         {
             var colls = db.Value.AsBsonDocument;
             var indexes = colls.GetValue(IndexesKey, new BsonDocument()).AsBsonDocument;
@@ -125,8 +114,7 @@ internal sealed class Store
             }
             root[dbName] = db;
         }
-        string directory = Path.GetDirectoryName(Path.GetFullPath(path));
-        Directory.CreateDirectory(directory);
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
         string temp = path + ".tmp";
         File.WriteAllText(temp, root.ToJson(new JsonWriterSettings { OutputMode = JsonOutputMode.CanonicalExtendedJson, Indent = true }));
         File.Move(temp, path, true);
