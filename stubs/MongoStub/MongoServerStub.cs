@@ -38,11 +38,8 @@ public sealed class MongoServerStub : IDisposable
     {
         Port = port;
         this.dataFile = dataFile;
-        processor = new CommandProcessor(store, user, password, Save);
-        if (dataFile != null)
-        {
-            store.Load(dataFile);
-        }
+        processor = new CommandProcessor(store, user, password, () => store.Save(dataFile));
+        store.Load(dataFile);
     }
 
     public int Port { get; private set; }
@@ -77,16 +74,13 @@ public sealed class MongoServerStub : IDisposable
         cancellation.Cancel();
         listener.Stop();
         listener = null;
-        foreach (var id in clients.Keys)
+        foreach (var client in clients.Values)
         {
-            if (clients.TryRemove(id, out var client))
-            {
-                client.Dispose();
-            }
+            client.Dispose();
         }
         lock (store)
         {
-            Save();
+            store.Save(dataFile);
         }
     }
 
@@ -95,28 +89,18 @@ public sealed class MongoServerStub : IDisposable
 
     public void Dispose() => Stop();
 
-    private void Save()
-    {
-        if (dataFile != null)
-        {
-            store.Save(dataFile);
-        }
-    }
-
     private async Task AcceptLoopAsync(TcpListener server, CancellationToken token)
     {
-        while (!token.IsCancellationRequested)
+        try
         {
-            TcpClient client;
-            try
+            while (true)
             {
-                client = await server.AcceptTcpClientAsync(token);
+                _ = HandleConnectionAsync(await server.AcceptTcpClientAsync(token), token);
             }
-            catch (Exception)
-            {
-                return;
-            }
-            _ = HandleConnectionAsync(client, token);
+        }
+        catch (Exception e) when (e is OperationCanceledException or ObjectDisposedException or SocketException)
+        {
+            // Stop() closed the listener.
         }
     }
 

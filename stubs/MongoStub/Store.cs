@@ -70,9 +70,10 @@ internal sealed class Store
     private static BsonValue KeyValue(BsonDocument doc, string path) =>
         doc.TryGetValue(path, out var value) ? value : Query.GetFirst(doc, path) ?? BsonNull.Value;
 
+    /// <summary>Loads the data file if there is one (path may be null); documents without _id get one.</summary>
     public void Load(string path)
     {
-        string json = File.Exists(path) ? File.ReadAllText(path) : "";
+        string json = path != null && File.Exists(path) ? File.ReadAllText(path) : "";
         foreach (var db in string.IsNullOrWhiteSpace(json) ? new BsonDocument() : BsonDocument.Parse(json))
         {
             var colls = db.Value.AsBsonDocument;
@@ -93,8 +94,13 @@ internal sealed class Store
         }
     }
 
+    /// <summary>Writes the data file atomically (temp file + rename); does nothing when path is null.</summary>
     public void Save(string path)
     {
+        if (path == null)
+        {
+            return;
+        }
         var root = new BsonDocument();
         foreach (var (dbName, colls) in Databases)
         {

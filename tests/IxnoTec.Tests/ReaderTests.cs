@@ -93,19 +93,28 @@ namespace IxnoTec.Tests
         public async Task An_offline_antenna_and_an_offline_reader_are_reported_once()
         {
             int Calls(string method) => _service.Cloud.GetReaderStatusCalls().Count(c => c.Method == method && c.ReaderId == 1);
+            // A reader still connecting at start may have been reported already.
+            int readerCalls = Calls("UpdateReaderStatus");
+            int antennaCalls = Calls("UpdateAntennaStatus");
 
-            _service.Zebra.Send("ANTENNA,2,OFF");
-            await _service.WaitFor(() => Task.FromResult(Calls("UpdateAntennaStatus") == 1));
-            _service.Zebra.Stop();
-            await _service.WaitFor(() => Task.FromResult(Calls("UpdateReaderStatus") == 1));
-            await Task.Delay(3000);
+            try
+            {
+                _service.Zebra.Send("ANTENNA,2,OFF");
+                await _service.WaitFor(() => Task.FromResult(Calls("UpdateAntennaStatus") == antennaCalls + 1));
+                _service.Zebra.Stop();
+                await _service.WaitFor(() => Task.FromResult(Calls("UpdateReaderStatus") == readerCalls + 1));
+                await Task.Delay(3000);
 
-            Assert.Equal(1, Calls("UpdateReaderStatus"));
-            Assert.Equal(1, Calls("UpdateAntennaStatus"));
-            Assert.Equal("2", _service.Cloud.GetReaderStatusCalls().First(c => c.Method == "UpdateAntennaStatus").Antennas);
-
-            // The reader comes back on the service's next connection check.
-            _service.Zebra.Start();
+                Assert.Equal(readerCalls + 1, Calls("UpdateReaderStatus"));
+                Assert.Equal(antennaCalls + 1, Calls("UpdateAntennaStatus"));
+                Assert.Equal("2", _service.Cloud.GetReaderStatusCalls().Last(c => c.Method == "UpdateAntennaStatus").Antennas);
+            }
+            finally
+            {
+                // The reader comes back on the service's next connection check.
+                _service.Zebra.Stop();
+                _service.Zebra.Start();
+            }
             await _service.WaitFor(async () => (await _service.Get<ReaderServiceInformation>("api/checkreaderservicestatus")).ConnectedReaders == 2, 30);
         }
     }
