@@ -26,16 +26,16 @@ internal sealed class CommandProcessor
     private readonly Store store;
     private readonly string user;
     private readonly string password;
-    private readonly Action save;
+    private readonly Action changed;
     private readonly Dictionary<long, (string Ns, Queue<BsonDocument> Docs)> cursors = new();
     private long lastCursorId = 7000;
 
-    public CommandProcessor(Store store, string user, string password, Action save)
+    public CommandProcessor(Store store, string user, string password, Action changed)
     {
         this.store = store;
         this.user = user;
         this.password = password;
-        this.save = save;
+        this.changed = changed;
     }
 
     public Action<string> Log { get; set; }
@@ -46,7 +46,7 @@ internal sealed class CommandProcessor
         {
             store.Databases.Clear();
             cursors.Clear();
-            save();
+            changed();
         }
     }
 
@@ -67,7 +67,7 @@ internal sealed class CommandProcessor
                 reply = Dispatch(conn, name, db, cmd);
                 if (WriteCommands.Contains(name))
                 {
-                    save();
+                    changed();
                 }
             }
         }
@@ -128,7 +128,7 @@ internal sealed class CommandProcessor
             { "minWireVersion", 0 }, { "maxWireVersion", 21 }, { "readOnly", false },
         };
         // speculativeAuthenticate is ignored on purpose: the driver then runs saslStart / saslContinue itself.
-        if (cmd.GetValue("saslSupportedMechs", "").ToString() == "admin." + user)
+        if (cmd.GetValue("saslSupportedMechs", "").ToString().EndsWith("." + user, StringComparison.Ordinal))
         {
             reply["saslSupportedMechs"] = new BsonArray { "SCRAM-SHA-256", "SCRAM-SHA-1" };
         }

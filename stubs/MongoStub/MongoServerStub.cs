@@ -26,19 +26,21 @@ public sealed class MongoServerStub : IDisposable
     private readonly CommandProcessor processor;
     private readonly ConcurrentDictionary<int, TcpClient> clients = new();
     private TcpListener listener;
+    private Timer saveTimer;
+    private bool dirty;
     private CancellationTokenSource cancellation;
     private int lastConnectionId;
     private int lastRequestId;
 
     /// <param name="port">TCP port on 127.0.0.1 (0 picks a free one, see <see cref="Port"/> after Start).</param>
-    /// <param name="user">The only user (authentication source: any database, usually admin).</param>
+    /// <param name="user">The only user, for any authentication database (usually admin); null or empty turns authentication off.</param>
     /// <param name="password">Its password.</param>
-    /// <param name="dataFile">Extended JSON file loaded now if it exists and saved after every write; null keeps data in memory only.</param>
+    /// <param name="dataFile">Extended JSON file loaded now if it exists, saved within 250 ms of a write and on Stop; null keeps data in memory only.</param>
     public MongoServerStub(int port, string user, string password, string dataFile = null)
     {
         Port = port;
         this.dataFile = dataFile;
-        processor = new CommandProcessor(store, user, password, () => store.Save(dataFile));
+        processor = new CommandProcessor(store, user, password, () => dirty = true);
         store.Load(dataFile);
     }
 
@@ -61,6 +63,7 @@ public sealed class MongoServerStub : IDisposable
         listener.Start();
         Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         cancellation = new CancellationTokenSource();
+        saveTimer = new Timer(_ => Flush(), null, 250, 250);
         _ = AcceptLoopAsync(listener, cancellation.Token);
     }
 
@@ -72,22 +75,36 @@ public sealed class MongoServerStub : IDisposable
             return;
         }
         cancellation.Cancel();
+        saveTimer.Dispose();
         listener.Stop();
         listener = null;
         foreach (var client in clients.Values)
         {
             client.Dispose();
         }
-        lock (store)
-        {
-            store.Save(dataFile);
-        }
+        Flush();
     }
 
-    /// <summary>Removes all databases, collections, indexes and open cursors.</summary>
-    public void Clear() => processor.Clear();
+    /// <summary>Removes all databases, collections, indexes and open cursors (the data file is rewritten at once).</summary>
+    public void Clear()
+    {
+        processor.Clear();
+        Flush();
+    }
 
     public void Dispose() => Stop();
+
+    private void Flush()
+    {
+        lock (store)
+        {
+            if (dirty)
+            {
+                store.Save(dataFile);
+                dirty = false;
+            }
+        }
+    }
 
     private async Task AcceptLoopAsync(TcpListener server, CancellationToken token)
     {
@@ -134,6 +151,7 @@ public sealed class MongoServerStub : IDisposable
         }
         catch (Exception e) when (e is IOException or EndOfStreamException or OperationCanceledException or ObjectDisposedException or SocketException)
         {
+            // The client disconnected or Stop() closed the connection.
         }
         catch (Exception e)
         {

@@ -5,7 +5,7 @@ namespace MongoStub;
 
 internal static class Program
 {
-    private const string Usage = "Usage: MongoStub [--port 27017] [--user name] [--password pwd] [--data file.json] [--verbose]";
+    private const string Usage = "Usage: MongoStub [--port 27017] [--user name (\"\" = no auth)] [--password pwd] [--data file.json] [--verbose]";
 
     private static int Main(string[] args)
     {
