@@ -6,6 +6,7 @@ using System.Windows.Media;
 using IxnoTec.Core.Services;
 using IxnoTec.UI.CustomMessageBox;
 using IxnoTec.UI.Helpers;
+using IxnoTec.UI.Windows;
 using JsonDataClass.Mongo;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -111,21 +112,14 @@ namespace IxnoTec.UI.Views
         /// </summary>
         private void RestartService()
         {
-            if (!ServiceHelper.ServiceExists())
+            if (!ServerSettingsWindows.ServiceExists("CyrivelService"))
             {
                 AlertHelper.ShowAlert("Settings", "Settings saved. The service is not installed, so nothing was restarted.", false);
                 return;
             }
 
-            if (ServiceHelper.RestartService())
-            {
-                _logService.LogUI("RestartService", "Service restart command sent");
-                AlertHelper.ShowAlert("Settings", "Settings saved. The service is restarting to use them.", false);
-            }
-            else
-            {
-                AlertHelper.ShowAlert("Settings", "Settings saved, but admin access was denied, so the service was not restarted. Restart it to use the new settings.", false);
-            }
+            _logService.LogUI("RestartService", "Service restart requested");
+            ServerSettingsWindows.RestartService("CyrivelService");
         }
     }
 }

@@ -186,7 +186,7 @@ namespace IxnoTec.UI.Windows
             eyeBrush.ImageSource = new BitmapImage(new Uri(_showPassword ? "pack://application:,,,/Images/Hide.png" : "pack://application:,,,/Images/Show.png"));
         }
 
-        private void RestartService(string serviceName)
+        internal static void RestartService(string serviceName)
         {
             // Single quotes are doubled so the name stays inside the PowerShell single-quoted
             // literal.
@@ -213,7 +213,7 @@ namespace IxnoTec.UI.Windows
             }
         }
 
-        private bool ServiceExists(string serviceName)
+        internal static bool ServiceExists(string serviceName)
         {
             // Names are compared case-insensitively, the same way Windows matches service names.
             return ServiceController.GetServices().Any(s => s.ServiceName.Equals(serviceName, StringComparison.OrdinalIgnoreCase));
