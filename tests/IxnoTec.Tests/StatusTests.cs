@@ -1,5 +1,6 @@
 using IxnoTec.Core.Models;
 using JsonDataClass;
+using MongoDB.Driver;
 
 namespace IxnoTec.Tests
 {
@@ -51,6 +52,18 @@ namespace IxnoTec.Tests
             Assert.True(version.Success);
             Assert.Equal(_service.Cloud.Read(d => d.Version.Version), version.Version);
             Assert.Equal(_service.Cloud.Read(d => d.Version.DownloadUrl), version.DownloadUrl);
+        }
+
+        [Fact]
+        public async Task The_desktop_asks_the_version_with_the_token_the_service_stored()
+        {
+            using var core = new LocalCore(_service);
+            core.Settings.AppSettings = _service.Db.GetCollection<JsonDataClass.Mongo.AppSettings>("a_app_settings").Find(FilterDefinition<JsonDataClass.Mongo.AppSettings>.Empty).Single();
+
+            var version = await core.Api.GetVersion();
+
+            Assert.True(version.Success);
+            Assert.Equal(_service.Cloud.Read(d => d.Version.Version), version.Version);
         }
 
         [Fact]

@@ -315,6 +315,12 @@ namespace IxnoTec.Core.Services
                     await ApiLogin(_settingsService.AppSettings.Username, _settingsService.AppSettings.Password);
                 }
             }
+            else if (!_restClient.DefaultParameters.Any(p => p.Name == "Authorization") && !string.IsNullOrEmpty(_settingsService.AppSettings.Token))
+            {
+                // A client that has not logged in itself (the desktop app's) uses the token the
+                // service's login stored, while it is valid.
+                _restClient.AddDefaultHeader("Authorization", "Bearer " + _settingsService.AppSettings.Token);
+            }
 
         }
 
