@@ -18,14 +18,7 @@ namespace IxnoTec.Tests
         {
             _mongo = new MongoServerStub(0, "<mongo-username>", "<mongo-password>");
             _mongo.Start();
-            var url = new MongoUrlBuilder
-            {
-                Server = new MongoServerAddress("127.0.0.1", _mongo.Port),
-                Username = "<mongo-username>",
-                Password = "<mongo-password>",
-                AuthenticationSource = "admin"
-            };
-            Db = new MongoClient(url.ToString()).GetDatabase("Antz");
+            Db = ServiceFixture.Connect(_mongo.Port);
             Config = new ServerConfig
             {
                 Host = "localhost",

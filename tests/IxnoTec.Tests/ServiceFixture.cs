@@ -42,11 +42,11 @@ namespace IxnoTec.Tests
         public HttpClient Http { get; private set; }
         public string Output { get { lock (_output) { return _output.ToString(); } } }
 
-        public static IMongoDatabase Connect()
+        public static IMongoDatabase Connect(int port = 27017)
         {
             var url = new MongoUrlBuilder
             {
-                Server = new MongoServerAddress("127.0.0.1", 27017),
+                Server = new MongoServerAddress("127.0.0.1", port),
                 Username = "<mongo-username>",
                 Password = "<mongo-password>",
                 DatabaseName = "Antz",
