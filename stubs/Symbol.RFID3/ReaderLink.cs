@@ -20,22 +20,22 @@ namespace Symbol.RFID3
         public const int DefaultPort = 5084;
 
         private readonly ConcurrentDictionary<ushort, bool> _antennas = new ConcurrentDictionary<ushort, bool>();
+        private readonly string _host;
+        private readonly int _port;
         private TcpClient _client;
         private int _closed;
 
         public ReaderLink(string host, int port)
         {
-            Host = host;
-            Port = port;
+            _host = host;
+            _port = port;
         }
 
-        public string Host { get; }
-        public int Port { get; }
-        public bool IsConnected => _client != null && _closed == 0;
+        private bool IsConnected => _client != null && _closed == 0;
 
         /// <summary>Tag lines that arrived together, in order.</summary>
         public event Action<TagReport[]> TagsReceived;
-        /// <summary>Raised once when the link ends (end of stream, error or Close), with the reason.</summary>
+        /// <summary>Raised once when the link ends (end of stream or error), with the reason.</summary>
         public event Action<string> ConnectionLost;
 
         /// <summary>Opens the TCP connection. Nothing is read until StartReading.</summary>
@@ -44,7 +44,7 @@ namespace Symbol.RFID3
             var client = new TcpClient();
             try
             {
-                await client.ConnectAsync(Host, Port, cancellationToken);
+                await client.ConnectAsync(_host, _port, cancellationToken);
             }
             catch
             {
@@ -62,11 +62,6 @@ namespace Symbol.RFID3
         public bool IsAntennaConnected(ushort antenna)
         {
             return IsConnected && _antennas.GetValueOrDefault(antenna, true);
-        }
-
-        public void Close()
-        {
-            Lost("closed");
         }
 
         private async Task ReadLoop()
