@@ -1,5 +1,6 @@
 using IxnoTec.Core.Models;
 using JsonDataClass.Mongo;
+using Microsoft.AspNetCore.SignalR.Client;
 using MongoDB.Driver;
 using System.Net.Http.Json;
 using ReaderModel = JsonDataClass.Mongo.ReaderModel;
@@ -97,10 +98,19 @@ namespace IxnoTec.Tests
             int readerCalls = Calls("UpdateReaderStatus");
             int antennaCalls = Calls("UpdateAntennaStatus");
 
+            int passes = 0;
+            await using var hub = new HubConnectionBuilder().WithUrl(_service.ServiceUrl + "ServiceHub").Build();
+            hub.On<string>("ReceiveReaderLog", line => { if (line.Contains("Syncing RFID")) Interlocked.Increment(ref passes); });
+            await hub.StartAsync();
+
             try
             {
                 _service.Zebra.Send("ANTENNA,2,OFF");
                 await _service.WaitFor(() => Task.FromResult(Calls("UpdateAntennaStatus") == antennaCalls + 1));
+                // The antenna stays off, with the reader connected, for more sync passes.
+                int seen = passes;
+                await _service.WaitFor(() => Task.FromResult(passes >= seen + 3));
+                Assert.Equal(antennaCalls + 1, Calls("UpdateAntennaStatus"));
                 _service.Zebra.Stop();
                 await _service.WaitFor(() => Task.FromResult(Calls("UpdateReaderStatus") == readerCalls + 1));
                 await Task.Delay(3000);

@@ -630,7 +630,7 @@ namespace IxnoTec.Core.Services
                                             });
                                             antenna.AntennaOfflineNotified = true;
                                         }
-                                        else
+                                        else if (antenna.IsConnected)
                                         {
                                             antenna.AntennaOfflineNotified = false;
                                         }
