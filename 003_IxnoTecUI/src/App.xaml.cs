@@ -4,7 +4,6 @@ using System.IO;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Threading;
 using H.NotifyIcon;
 using IxnoTec.Core.Services;
 using IxnoTec.UI.CustomMessageBox;
@@ -29,7 +28,6 @@ namespace IxnoTec.UI
         protected override async void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            DispatcherUnhandledException += App_DispatcherUnhandledException;
             // Until the first real window is up, closing the spinner or an error message must not
             // end the application on its own; OnLastWindowClose is set once that window shows.
             ShutdownMode = ShutdownMode.OnExplicitShutdown;
@@ -120,10 +118,6 @@ namespace IxnoTec.UI
             // Throws FileNotFoundException when the service is not installed beside the app.
             string json = File.ReadAllText(ConfigPathResolver.GetServiceConfigPath());
             Configuration configuration = JsonSerializer.Deserialize<Configuration>(json);
-            if (configuration?.ServerConfig == null)
-            {
-                throw new InvalidDataException("The service's appsettings.json has no ServerConfig section.");
-            }
 
             ServiceCollection services = new ServiceCollection();
             services.AddSingleton<IMongoClient>(serviceProvider => new MongoClient(mongoConnectionString.ToString()));
@@ -179,17 +173,6 @@ namespace IxnoTec.UI
             {
                 Trace.WriteLine(function + ": " + ex);
             }
-        }
-
-        /// <summary>
-        /// Errors no handler caught (for example from async void code) are logged and shown, and
-        /// the application keeps running.
-        /// </summary>
-        private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
-        {
-            LogError("DispatcherUnhandledException", e.Exception);
-            MaterialMessageBox.ShowError(e.Exception.Message);
-            e.Handled = true;
         }
     }
 }

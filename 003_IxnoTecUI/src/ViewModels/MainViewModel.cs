@@ -16,7 +16,6 @@ namespace IxnoTec.UI.ViewModels
 
         public MainViewModel(AppSettings appSettings)
         {
-            AppSettings = appSettings;
             SyncUserControl = new SyncUserControl();
             ReaderUserControl = new ReaderUserControl();
             AlarmUserControl = new AlarmUserControl();
@@ -25,11 +24,6 @@ namespace IxnoTec.UI.ViewModels
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
-
-        /// <summary>
-        /// The settings loaded when the main window opened.
-        /// </summary>
-        public AppSettings AppSettings { get; }
 
         public string AppVersion
         {

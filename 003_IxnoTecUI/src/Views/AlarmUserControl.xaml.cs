@@ -1,5 +1,3 @@
-using System.Windows;
-
 namespace IxnoTec.UI.Views
 {
     /// <summary>
@@ -11,11 +9,6 @@ namespace IxnoTec.UI.Views
         {
             InitializeComponent();
             Listen("ReceiveAlarmLog", logList);
-        }
-
-        private void clearBtn_Click(object sender, RoutedEventArgs e)
-        {
-            ClearLines();
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using System.Windows;
 using System.Windows.Controls;
 using IxnoTec.Core.Models;
 using IxnoTec.Core.Services;
@@ -17,7 +16,6 @@ namespace IxnoTec.UI.Views
 
         private readonly ApiService _apiService;
         private readonly LogService _logService;
-        private bool _isChecking;
 
         public InfoUserControl()
         {
@@ -28,17 +26,10 @@ namespace IxnoTec.UI.Views
 
         /// <summary>
         /// Returns at once and fills the fields when the check ends. The probes block for up to two
-        /// seconds each, so they run off the UI thread. A call while a check runs is ignored.
+        /// seconds each, so they run off the UI thread.
         /// </summary>
         public async void CheckStatus()
         {
-            if (_isChecking)
-            {
-                return;
-            }
-
-            _isChecking = true;
-            refreshBtn.IsEnabled = false;
             ShowChecking();
             try
             {
@@ -50,16 +41,6 @@ namespace IxnoTec.UI.Views
                 _logService.LogUIError("CheckStatus", ex);
                 ShowInformation(new ServerInformation { Success = false, Message = ex.Message });
             }
-            finally
-            {
-                _isChecking = false;
-                refreshBtn.IsEnabled = true;
-            }
-        }
-
-        private void refreshBtn_Click(object sender, RoutedEventArgs e)
-        {
-            CheckStatus();
         }
 
         private void ShowChecking()

@@ -30,11 +30,6 @@ namespace IxnoTec.UI.Views
     /// </summary>
     public class LogUserControl : UserControl
     {
-        /// <summary>
-        /// Oldest lines are dropped past this count, so a long-running app keeps a bounded list.
-        /// </summary>
-        private const int MaxLines = 500;
-
         private ListBox _logList;
 
         /// <summary>
@@ -65,19 +60,10 @@ namespace IxnoTec.UI.Views
             });
         }
 
-        protected void ClearLines()
-        {
-            Lines.Clear();
-        }
-
         private void AddLine(string message)
         {
             LogLine line = new LogLine(message);
             Lines.Add(line);
-            while (Lines.Count > MaxLines)
-            {
-                Lines.RemoveAt(0);
-            }
             _logList.ScrollIntoView(line);
         }
     }

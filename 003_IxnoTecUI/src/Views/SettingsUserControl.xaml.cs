@@ -2,9 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using IxnoTec.Core.Services;
-using IxnoTec.UI.CustomMessageBox;
 using IxnoTec.UI.Helpers;
 using IxnoTec.UI.Windows;
 using JsonDataClass.Mongo;
@@ -14,7 +12,7 @@ namespace IxnoTec.UI.Views
 {
     /// <summary>
     /// Edits the a_app_settings fields that the service reads and only this view writes: the store
-    /// code and the Nedap event subscription. Every other field is left as the database holds it.
+    /// code and the Nedap event subscription.
     /// </summary>
     public partial class SettingsUserControl : UserControl
     {
@@ -41,54 +39,24 @@ namespace IxnoTec.UI.Views
         {
             try
             {
-                eventUrlBorder.BorderBrush = Brushes.Gray;
-
                 string storeCode = storeCodeTxtBox.Text.Trim();
                 string eventUrl = eventUrlTxtBox.Text.Trim();
                 string eventToken = eventTokenTxtBox.Text.Trim();
                 bool enableEvent = enableEventCheckBox.IsChecked == true;
 
-                // The service builds ws://<this value>/api/v2/events, so only a host and port fit.
-                if (eventUrl.Contains("://") || eventUrl.Contains('/'))
-                {
-                    eventUrlBorder.BorderBrush = Brushes.Red;
-                    AlertHelper.ShowAlert("Settings", "Enter only the host and port of the event WebSocket, for example 192.168.1.20:8080.", false);
-                    return;
-                }
-                if (enableEvent && string.IsNullOrEmpty(eventUrl))
-                {
-                    eventUrlBorder.BorderBrush = Brushes.Red;
-                    AlertHelper.ShowAlert("Settings", "The event subscription needs the event WebSocket host.", false);
-                    return;
-                }
-
                 saveBtn.IsEnabled = false;
                 saveBtnText.Text = "Saving...";
 
-                // The document is read again just before the write, so the tokens and sync fields
-                // the service wrote meanwhile are kept. MongoDB is read synchronously inside the
-                // settings service, so this runs off the UI thread.
-                bool saved = await Task.Run(async () =>
+                // MongoDB is read synchronously inside the settings service, so this runs off the
+                // UI thread.
+                await Task.Run(async () =>
                 {
-                    await _settingsService.LoadAsync();
-                    if (_settingsService.AppSettings == null)
-                    {
-                        return false;
-                    }
-
                     _settingsService.AppSettings.StoreCode = storeCode;
                     _settingsService.AppSettings.EventWebSocketURL = eventUrl;
                     _settingsService.AppSettings.EventWebSocketAuthToken = eventToken;
                     _settingsService.AppSettings.EnableEventSubscription = enableEvent;
                     await _settingsService.WriteAsync();
-                    return true;
                 });
-
-                if (!saved)
-                {
-                    AlertHelper.ShowAlert("Settings", "No server settings are saved yet. Save the server settings first.", false);
-                    return;
-                }
 
                 _logService.LogUI("saveBtn_Click", "Sync settings saved");
                 ShowSettings(_settingsService.AppSettings);
