@@ -173,11 +173,6 @@ namespace CloudStub
             }
         }
 
-        public void AddUser(string username, string password)
-        {
-            Change(d => d.Users.Add(new CloudUser { Username = username, Password = password }));
-        }
-
         public void AddStation(RfidStation station)
         {
             Change(d => d.Stations.Add(station));
@@ -216,14 +211,6 @@ namespace CloudStub
         public List<ReaderStatusCall> GetReaderStatusCalls()
         {
             return Read(d => d.ReaderStatusCalls.ToList());
-        }
-
-        /// <summary>
-        /// Makes every issued token invalid (refresh tokens stay usable).
-        /// </summary>
-        public void ExpireTokens()
-        {
-            Change(d => d.Tokens.ForEach(t => t.ValidTill = DateTime.UtcNow.AddMinutes(-1)));
         }
 
         /// <summary>

@@ -17,18 +17,13 @@ internal sealed class ConnectionState
 /// <summary>Runs database commands: the first key of the command document names it, $db gives the database.</summary>
 internal sealed class CommandProcessor
 {
-    private const int DefaultBatchSize = 101;
-    private const int MaxBatchBytes = 15 * 1024 * 1024;
-
-    private static readonly HashSet<string> OpenCommands = new() { "hello", "isMaster", "ismaster", "saslStart", "saslContinue", "ping", "buildInfo", "buildinfo", "endSessions" };
-    private static readonly HashSet<string> WriteCommands = new() { "insert", "update", "delete", "drop", "create", "createIndexes", "dropDatabase" };
+    private static readonly HashSet<string> OpenCommands = new() { "hello", "isMaster", "saslStart", "saslContinue" };
+    private static readonly HashSet<string> WriteCommands = new() { "insert", "update", "delete", "drop", "createIndexes" };
 
     private readonly Store store;
     private readonly string user;
     private readonly string password;
     private readonly Action changed;
-    private readonly Dictionary<long, (string Ns, Queue<BsonDocument> Docs)> cursors = new();
-    private long lastCursorId = 7000;
 
     public CommandProcessor(Store store, string user, string password, Action changed)
     {
@@ -38,27 +33,14 @@ internal sealed class CommandProcessor
         this.changed = changed;
     }
 
-    public Action<string> Log { get; set; }
-
-    public void Clear()
-    {
-        lock (store)
-        {
-            store.Databases.Clear();
-            cursors.Clear();
-            changed();
-        }
-    }
-
     public BsonDocument Execute(ConnectionState conn, BsonDocument cmd)
     {
         string name = cmd.ElementCount > 0 ? cmd.GetElement(0).Name : "";
         string db = cmd.GetValue("$db", "admin").AsString;
-        Log?.Invoke($"[conn{conn.Id}] {db} <- {Shorten(cmd)}");
         BsonDocument reply;
         try
         {
-            if (!conn.Authenticated && !string.IsNullOrEmpty(user) && !OpenCommands.Contains(name))
+            if (!conn.Authenticated && !OpenCommands.Contains(name))
             {
                 throw new CommandError(13, "Unauthorized", $"command {name} requires authentication");
             }
@@ -76,38 +58,21 @@ internal sealed class CommandProcessor
             var error = e as CommandError ?? new CommandError(2, "BadValue", e.Message);
             reply = new BsonDocument { { "ok", 0.0 }, { "errmsg", error.Message }, { "code", error.Code }, { "codeName", error.CodeName } };
         }
-        Log?.Invoke($"[conn{conn.Id}] {db} -> {Shorten(reply)}");
         return reply;
     }
 
-    private static string Shorten(BsonDocument doc) => doc.ToString() is var json && json.Length > 600 ? json[..600] + "..." : json;
-
     private BsonDocument Dispatch(ConnectionState conn, string name, string db, BsonDocument cmd) => name switch
     {
-        "hello" or "isMaster" or "ismaster" => Hello(conn, cmd),
+        "hello" or "isMaster" => Hello(conn, cmd),
         "saslStart" => SaslStart(conn, cmd),
         "saslContinue" => SaslContinue(conn, cmd),
-        "ping" or "endSessions" => Ok(),
-        "buildInfo" or "buildinfo" => Ok(("version", "7.0.0"), ("versionArray", new BsonArray { 7, 0, 0, 0 }), ("bits", 64), ("maxBsonObjectSize", 16777216)),
         "find" => Find(db, cmd),
-        "getMore" => GetMore(cmd),
-        "killCursors" => Ok(("cursorsKilled", new BsonArray(cmd["cursors"].AsBsonArray.Where(id => cursors.Remove(id.ToInt64()))))),
         "aggregate" => Aggregate(db, cmd),
-        "count" => Ok(("n", Filtered(db, cmd["count"].AsString, cmd.GetValue("query", null) as BsonDocument)
-            .Skip(cmd.GetValue("skip", 0).ToInt32()).Take(cmd.GetValue("limit", 0).ToInt32() is > 0 and var limit ? limit : int.MaxValue).Count())),
         "insert" => Insert(db, cmd),
         "update" => Update(db, cmd),
         "delete" => Delete(db, cmd),
-        "create" => Create(db, cmd["create"].AsString),
         "drop" => Drop(db, cmd),
-        "dropDatabase" => Ok(("dropped", store.Databases.Remove(db) ? db : null)),
         "createIndexes" => CreateIndexes(db, cmd),
-        "listIndexes" => ListIndexes(db, cmd["listIndexes"].AsString),
-        "listCollections" => ListCollections(db, cmd),
-        "listDatabases" => Ok(("databases", new BsonArray(store.Databases.Select(d => new BsonDocument
-            {
-                { "name", d.Key }, { "sizeOnDisk", d.Value.Values.Sum(c => c.Docs.Count) * 1024L }, { "empty", d.Value.Count == 0 },
-            }))), ("totalSize", store.Databases.Values.SelectMany(d => d.Values).Sum(c => c.Docs.Count) * 1024L)),
         _ => throw new CommandError(59, "CommandNotFound", $"no such command: '{name}'"),
     };
 
@@ -130,7 +95,7 @@ internal sealed class CommandProcessor
         // speculativeAuthenticate is ignored on purpose: the driver then runs saslStart / saslContinue itself.
         if (cmd.GetValue("saslSupportedMechs", "").ToString().EndsWith("." + user, StringComparison.Ordinal))
         {
-            reply["saslSupportedMechs"] = new BsonArray { "SCRAM-SHA-256", "SCRAM-SHA-1" };
+            reply["saslSupportedMechs"] = new BsonArray { "SCRAM-SHA-256" };
         }
         reply["ok"] = 1.0;
         return reply;
@@ -145,12 +110,12 @@ internal sealed class CommandProcessor
     private BsonDocument SaslStart(ConnectionState conn, BsonDocument cmd)
     {
         string mechanism = cmd.GetValue("mechanism", "").AsString;
-        if (!ScramConversation.IsSupported(mechanism))
+        if (mechanism != "SCRAM-SHA-256")
         {
             throw new CommandError(334, "MechanismUnavailable", $"Received authentication for mechanism {mechanism} which is not enabled");
         }
         bool skipEmptyExchange = cmd.GetValue("options", new BsonDocument()).AsBsonDocument.GetValue("skipEmptyExchange", false).ToBoolean();
-        conn.Scram = new ScramConversation(mechanism, user, password, skipEmptyExchange);
+        conn.Scram = new ScramConversation(user, password, skipEmptyExchange);
         return SaslReply(false, conn.Scram.Start(Payload(cmd)));
     }
 
@@ -178,63 +143,24 @@ internal sealed class CommandProcessor
         return filter == null ? docs : docs.Where(d => Query.Matches(d, filter));
     }
 
-    /// <summary>Replies with the first batch and parks the rest under a new cursor id for getMore.</summary>
-    private BsonDocument CursorReply(string ns, IEnumerable<BsonDocument> docs, int batchSize, bool singleBatch = false)
-    {
-        var remaining = new Queue<BsonDocument>(docs);
-        var batch = TakeBatch(remaining, batchSize);
-        long id = remaining.Count > 0 && !singleBatch ? ++lastCursorId : 0;
-        if (id != 0)
-        {
-            cursors[id] = (ns, remaining);
-        }
-        return Ok(("cursor", new BsonDocument { { "firstBatch", batch }, { "id", id }, { "ns", ns } }));
-    }
-
-    private static BsonArray TakeBatch(Queue<BsonDocument> remaining, int batchSize)
-    {
-        var batch = new BsonArray();
-        for (long bytes = 0; remaining.Count > 0 && batch.Count < batchSize && bytes < MaxBatchBytes;)
-        {
-            bytes += remaining.Peek().ToBson().Length;
-            batch.Add(remaining.Dequeue());
-        }
-        return batch;
-    }
-
-    private static int BatchSize(BsonValue spec) => spec is BsonDocument d && d.TryGetValue("batchSize", out var size) ? size.ToInt32() : DefaultBatchSize;
+    /// <summary>Replies with the whole result in the first batch, so no cursor stays open.</summary>
+    private static BsonDocument CursorReply(string ns, IEnumerable<BsonDocument> docs) =>
+        Ok(("cursor", new BsonDocument { { "firstBatch", new BsonArray(docs) }, { "id", 0L }, { "ns", ns } }));
 
     private BsonDocument Find(string db, BsonDocument cmd)
     {
         string collection = cmd["find"].AsString;
         long limit = cmd.GetValue("limit", 0).ToInt64();
         var projection = cmd.GetValue("projection", null) as BsonDocument;
-        var docs = Query.Sort(Filtered(db, collection, cmd.GetValue("filter", null) as BsonDocument), cmd.GetValue("sort", null) as BsonDocument)
-            .Skip(cmd.GetValue("skip", 0).ToInt32())
+        var docs = Filtered(db, collection, cmd.GetValue("filter", null) as BsonDocument)
             .Take(limit == 0 ? int.MaxValue : (int)Math.Abs(limit))
             .Select(d => Query.Project(d, projection));
-        return CursorReply(db + "." + collection, docs, BatchSize(cmd), limit < 0 || cmd.GetValue("singleBatch", false).ToBoolean());
-    }
-
-    private BsonDocument GetMore(BsonDocument cmd)
-    {
-        long id = cmd["getMore"].ToInt64();
-        if (!cursors.TryGetValue(id, out var cursor))
-        {
-            throw new CommandError(43, "CursorNotFound", $"cursor id {id} not found");
-        }
-        var batch = TakeBatch(cursor.Docs, cmd.GetValue("batchSize", 0).ToInt32() is > 0 and var size ? size : int.MaxValue);
-        if (cursor.Docs.Count == 0)
-        {
-            cursors.Remove(id);
-            id = 0;
-        }
-        return Ok(("cursor", new BsonDocument { { "nextBatch", batch }, { "id", id }, { "ns", cursor.Ns } }));
+        return CursorReply(db + "." + collection, docs);
     }
 
     private BsonDocument Aggregate(string db, BsonDocument cmd)
     {
-        string collection = cmd["aggregate"].IsString ? cmd["aggregate"].AsString : throw new CommandError(2, "BadValue", "only collection aggregations are supported");
+        string collection = cmd["aggregate"].AsString;
         var docs = Filtered(db, collection, null).ToList();
         foreach (var stage in cmd.GetValue("pipeline", new BsonArray()).AsBsonArray)
         {
@@ -242,33 +168,12 @@ internal sealed class CommandProcessor
             docs = op.Name switch
             {
                 "$match" => docs.Where(d => Query.Matches(d, op.Value.AsBsonDocument)).ToList(),
-                "$sort" => Query.Sort(docs, op.Value.AsBsonDocument),
-                "$skip" => docs.Skip(op.Value.ToInt32()).ToList(),
                 "$limit" => docs.Take(op.Value.ToInt32()).ToList(),
-                "$project" => docs.Select(d => Query.Project(d, op.Value.AsBsonDocument)).ToList(),
                 "$group" => Query.Group(docs, op.Value.AsBsonDocument),
-                "$count" => docs.Count == 0 ? docs : new List<BsonDocument> { new(op.Value.AsString, docs.Count) },
                 _ => throw new CommandError(40324, "Location40324", $"Unrecognized pipeline stage name: '{op.Name}'"),
             };
         }
-        return CursorReply(db + "." + collection, docs, BatchSize(cmd.GetValue("cursor", null)));
-    }
-
-    private BsonDocument ListIndexes(string db, string collection)
-    {
-        var coll = store.Get(db, collection) ?? throw new CommandError(26, "NamespaceNotFound", $"ns does not exist: {db}.{collection}");
-        return CursorReply(db + "." + collection, coll.Indexes.Prepend(Store.IdIndex), DefaultBatchSize);
-    }
-
-    private BsonDocument ListCollections(string db, BsonDocument cmd)
-    {
-        var filter = cmd.GetValue("filter", null) as BsonDocument;
-        var names = store.Databases.TryGetValue(db, out var colls) ? colls.Keys.ToList() : new List<string>();
-        var infos = names.Select(n => new BsonDocument
-        {
-            { "name", n }, { "type", "collection" }, { "options", new BsonDocument() }, { "info", new BsonDocument("readOnly", false) }, { "idIndex", Store.IdIndex },
-        });
-        return CursorReply(db + ".$cmd.listCollections", infos.Where(i => filter == null || Query.Matches(i, filter)), DefaultBatchSize);
+        return CursorReply(db + "." + collection, docs);
     }
 
     /// <summary>Runs each operation of a write command collecting writeErrors; ordered writes stop at the first error.</summary>
@@ -323,7 +228,7 @@ internal sealed class CommandProcessor
             if (matches.Count == 0 && op.GetValue("upsert", false).ToBoolean())
             {
                 var seed = Query.SeedFromFilter(q);
-                var doc = Updated(Query.IsOperatorUpdate(u) ? seed : new BsonDocument(seed.Where(e => e.Name == "_id")), u, true);
+                var doc = Updated(Query.IsOperatorUpdate(u) ? seed : new BsonDocument(seed.Where(e => e.Name == "_id")), u);
                 coll = store.GetOrCreate(db, collection);
                 Store.CheckUnique(db + "." + collection, coll, doc, null);
                 coll.Docs.Add(doc);
@@ -332,7 +237,7 @@ internal sealed class CommandProcessor
             }
             foreach (var old in matches)
             {
-                var doc = Updated(old, u, false);
+                var doc = Updated(old, u);
                 if (!doc.Equals(old))
                 {
                     Store.CheckUnique(db + "." + collection, coll, doc, old);
@@ -351,12 +256,12 @@ internal sealed class CommandProcessor
     }
 
     /// <summary>A new document: original with update operators applied, or the replacement keeping the original _id (first).</summary>
-    private static BsonDocument Updated(BsonDocument original, BsonDocument u, bool inserting)
+    private static BsonDocument Updated(BsonDocument original, BsonDocument u)
     {
         var doc = (Query.IsOperatorUpdate(u) ? original : u).DeepClone().AsBsonDocument;
         if (Query.IsOperatorUpdate(u))
         {
-            Query.ApplyUpdate(doc, u, inserting);
+            Query.ApplyUpdate(doc, u);
         }
         var id = doc.GetValue("_id", original.GetValue("_id", null) ?? ObjectId.GenerateNewId());
         if (original.Contains("_id") && Query.Compare(id, original["_id"]) != 0)
@@ -377,16 +282,6 @@ internal sealed class CommandProcessor
             var matches = coll.Docs.Where(d => Query.Matches(d, q)).Take(op.GetValue("limit", 0).ToInt32() == 1 ? 1 : int.MaxValue);
             return coll.Docs.RemoveAll(matches.ToHashSet(ReferenceEqualityComparer.Instance).Contains);
         });
-    }
-
-    private BsonDocument Create(string db, string collection)
-    {
-        if (store.Get(db, collection) != null)
-        {
-            throw new CommandError(48, "NamespaceExists", $"Collection {db}.{collection} already exists.");
-        }
-        store.GetOrCreate(db, collection);
-        return Ok();
     }
 
     private BsonDocument Drop(string db, BsonDocument cmd)

@@ -33,7 +33,7 @@ public sealed class MongoServerStub : IDisposable
     private int lastRequestId;
 
     /// <param name="port">TCP port on 127.0.0.1 (0 picks a free one, see <see cref="Port"/> after Start).</param>
-    /// <param name="user">The only user, for any authentication database (usually admin); null or empty turns authentication off.</param>
+    /// <param name="user">The only user, for any authentication database (usually admin).</param>
     /// <param name="password">Its password.</param>
     /// <param name="dataFile">Extended JSON file loaded now if it exists, saved within 250 ms of a write and on Stop; null keeps data in memory only.</param>
     public MongoServerStub(int port, string user, string password, string dataFile = null)
@@ -45,13 +45,6 @@ public sealed class MongoServerStub : IDisposable
     }
 
     public int Port { get; private set; }
-
-    /// <summary>Receives one line per command and reply when set (e.g. Console.WriteLine).</summary>
-    public Action<string> Log
-    {
-        get => processor.Log;
-        set => processor.Log = value;
-    }
 
     public void Start()
     {
@@ -82,13 +75,6 @@ public sealed class MongoServerStub : IDisposable
         {
             client.Dispose();
         }
-        Flush();
-    }
-
-    /// <summary>Removes all databases, collections, indexes and open cursors (the data file is rewritten at once).</summary>
-    public void Clear()
-    {
-        processor.Clear();
         Flush();
     }
 
@@ -152,10 +138,6 @@ public sealed class MongoServerStub : IDisposable
         catch (Exception e) when (e is IOException or EndOfStreamException or OperationCanceledException or ObjectDisposedException or SocketException)
         {
             // The client disconnected or Stop() closed the connection.
-        }
-        catch (Exception e)
-        {
-            Log?.Invoke($"[conn{conn.Id}] closed: {e}");
         }
         finally
         {

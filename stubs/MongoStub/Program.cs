@@ -5,36 +5,26 @@ namespace MongoStub;
 
 internal static class Program
 {
-    private const string Usage = "Usage: MongoStub [--port 27017] [--user name (\"\" = no auth)] [--password pwd] [--data file.json] [--verbose]";
+    private const string Usage = "Usage: MongoStub [--port 27017] [--data file.json]";
 
     private static int Main(string[] args)
     {
         int port = 27017;
-        string user = "<mongo-username>";
-        string password = "<mongo-password>";
         string dataFile = null;
-        bool verbose = false;
         for (int i = 0; i < args.Length; i++)
         {
             string value = i + 1 < args.Length ? args[i + 1] : null;
             switch (args[i])
             {
                 case "--port" when int.TryParse(value, out port): i++; break;
-                case "--user" when value != null: user = value; i++; break;
-                case "--password" when value != null: password = value; i++; break;
                 case "--data" when value != null: dataFile = value; i++; break;
-                case "--verbose": verbose = true; break;
                 default:
                     Console.Error.WriteLine($"Bad argument '{args[i]}'. {Usage}");
                     return 2;
             }
         }
 
-        using var server = new MongoServerStub(port, user, password, dataFile);
-        if (verbose)
-        {
-            server.Log = Console.WriteLine;
-        }
+        using var server = new MongoServerStub(port, "<mongo-username>", "<mongo-password>", dataFile);
         server.Start();
         Console.WriteLine($"MongoDB stand-in listening on 127.0.0.1:{server.Port}" + (dataFile != null ? $", data file {dataFile}" : ", in memory"));
 

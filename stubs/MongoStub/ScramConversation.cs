@@ -5,37 +5,32 @@ using System.Text;
 namespace MongoStub;
 
 /// <summary>
-/// Server side of one SCRAM-SHA-256 (RFC 7677) or SCRAM-SHA-1 (RFC 5802) conversation. For SCRAM-SHA-1
-/// MongoDB hashes the password as hex(MD5("user:mongo:password")) first; SCRAM-SHA-256 uses it as is
+/// Server side of one SCRAM-SHA-256 (RFC 7677) conversation. The password is used as is
 /// (SASLprep is the identity for plain ASCII passwords).
 /// </summary>
 internal sealed class ScramConversation
 {
     private static readonly byte[] Salt = RandomNumberGenerator.GetBytes(16);
 
-    private readonly bool sha256;
     private readonly string user;
     private readonly string password;
     private string clientUser;
     private string nonce;
     private string authMessagePrefix;
 
-    public ScramConversation(string mechanism, string user, string password, bool skipEmptyExchange)
+    public ScramConversation(string user, string password, bool skipEmptyExchange)
     {
-        sha256 = mechanism == "SCRAM-SHA-256";
         this.user = user;
         this.password = password;
         SkipEmptyExchange = skipEmptyExchange;
     }
-
-    public static bool IsSupported(string mechanism) => mechanism is "SCRAM-SHA-256" or "SCRAM-SHA-1";
 
     public bool SkipEmptyExchange { get; }
 
     /// <summary>True once the client proof has been verified (only the empty final exchange may follow).</summary>
     public bool Verified { get; private set; }
 
-    private int Iterations => sha256 ? 15000 : 10000;
+    private const int Iterations = 15000;
 
     /// <summary>Takes the client-first message ("n,,n=user,r=nonce") and returns the server-first message.</summary>
     public string Start(string clientFirst)
@@ -60,29 +55,25 @@ internal sealed class ScramConversation
             return null;
         }
         byte[] authMessage = Encoding.UTF8.GetBytes(authMessagePrefix + clientFinal[..proofAt]);
-        string secret = sha256 ? password : Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes($"{user}:mongo:{password}")));
-        var algorithm = sha256 ? HashAlgorithmName.SHA256 : HashAlgorithmName.SHA1;
-        byte[] saltedPassword = Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(secret), Salt, Iterations, algorithm, sha256 ? 32 : 20);
-        byte[] clientKey = Hmac(saltedPassword, Encoding.UTF8.GetBytes("Client Key"));
-        byte[] storedKey = sha256 ? SHA256.HashData(clientKey) : SHA1.HashData(clientKey);
-        byte[] clientSignature = Hmac(storedKey, authMessage);
+        byte[] saltedPassword = Rfc2898DeriveBytes.Pbkdf2(Encoding.UTF8.GetBytes(password), Salt, Iterations, HashAlgorithmName.SHA256, 32);
+        byte[] clientKey = HMACSHA256.HashData(saltedPassword, Encoding.UTF8.GetBytes("Client Key"));
+        byte[] storedKey = SHA256.HashData(clientKey);
+        byte[] clientSignature = HMACSHA256.HashData(storedKey, authMessage);
         byte[] proof = Convert.FromBase64String(attributes['p']);
         if (proof.Length != clientSignature.Length)
         {
             return null;
         }
         byte[] recoveredKey = proof.Select((b, i) => (byte)(b ^ clientSignature[i])).ToArray();
-        byte[] recoveredStoredKey = sha256 ? SHA256.HashData(recoveredKey) : SHA1.HashData(recoveredKey);
+        byte[] recoveredStoredKey = SHA256.HashData(recoveredKey);
         if (!CryptographicOperations.FixedTimeEquals(recoveredStoredKey, storedKey))
         {
             return null;
         }
         Verified = true;
-        byte[] serverKey = Hmac(saltedPassword, Encoding.UTF8.GetBytes("Server Key"));
-        return "v=" + Convert.ToBase64String(Hmac(serverKey, authMessage));
+        byte[] serverKey = HMACSHA256.HashData(saltedPassword, Encoding.UTF8.GetBytes("Server Key"));
+        return "v=" + Convert.ToBase64String(HMACSHA256.HashData(serverKey, authMessage));
     }
-
-    private byte[] Hmac(byte[] key, byte[] data) => sha256 ? HMACSHA256.HashData(key, data) : HMACSHA1.HashData(key, data);
 
     private static Dictionary<char, string> Parse(string message) =>
         message.Split(',').Where(p => p.Length >= 2 && p[1] == '=').GroupBy(p => p[0]).ToDictionary(g => g.Key, g => g.First()[2..]);

@@ -19,7 +19,7 @@ internal sealed class CollectionData
 /// </summary>
 internal sealed class Store
 {
-    public static readonly BsonDocument IdIndex = new() { { "v", 2 }, { "key", new BsonDocument("_id", 1) }, { "name", "_id_" } };
+    private static readonly BsonDocument IdIndex = new() { { "v", 2 }, { "key", new BsonDocument("_id", 1) }, { "name", "_id_" } };
 
     private const string IndexesKey = "$indexes";
 
@@ -67,8 +67,7 @@ internal sealed class Store
     private static BsonValue KeyOf(BsonDocument doc, BsonDocument keySpec) =>
         keySpec.ElementCount == 1 ? KeyValue(doc, keySpec.GetElement(0).Name) : new BsonArray(keySpec.Names.Select(n => KeyValue(doc, n)));
 
-    private static BsonValue KeyValue(BsonDocument doc, string path) =>
-        doc.TryGetValue(path, out var value) ? value : Query.GetFirst(doc, path) ?? BsonNull.Value;
+    private static BsonValue KeyValue(BsonDocument doc, string field) => doc.GetValue(field, BsonNull.Value);
 
     /// <summary>Loads the data file if there is one (path may be null); documents without _id get one.</summary>
     public void Load(string path)

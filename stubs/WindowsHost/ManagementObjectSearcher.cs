@@ -27,8 +27,6 @@ namespace System.Management
             _rows = rows;
         }
 
-        public int Count => _rows.Count;
-
         public IEnumerator<ManagementBaseObject> GetEnumerator() => _rows.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
