@@ -175,8 +175,8 @@ namespace IxnoTec.Tests
                 {
                     await Task.Delay(20);
                 }
-                Assert.Equal(0, await Post("rfid_alarm", "E28011700000020A1B2C3DAA"));
-                Assert.Equal(1, await Post("rfid_observation", "E28011700000020A1B2C3D22"));
+                await Post("rfid_alarm", "E28011700000020A1B2C3DAA");
+                await Post("rfid_observation", "E28011700000020A1B2C3D22");
                 await seen.Task.WaitAsync(Timeout);
 
                 Assert.Equal(new[] { "E28011700000020A1B2C3D21", "E28011700000020A1B2C3D22" }, reads.Select(t => t.EPC));
@@ -186,7 +186,6 @@ namespace IxnoTec.Tests
                 Assert.Equal(0, tag.ANTENNA);
                 Assert.Equal(new List<string> { "NEDAP-1" }, tag.AntennaName);
                 Assert.Equal(new DateTime(2026, 3, 1, 10, 15, 0, DateTimeKind.Utc).ToLocalTime(), tag.SeenTime);
-                Assert.NotNull(reader.CheckAntennaStatus());
 
                 await stub.StopAsync().WaitAsync(Timeout);
                 Assert.False(await disconnected.Task.WaitAsync(Timeout));

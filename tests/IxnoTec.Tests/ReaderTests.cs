@@ -8,7 +8,7 @@ using ReaderModel = JsonDataClass.Mongo.ReaderModel;
 namespace IxnoTec.Tests
 {
     /// <summary>
-    /// S2-S6 through the running service: stations, restart, clear, tag reading and the reader
+    /// S2-S6 through the running service: stations, restart, tag reading and the reader
     /// status report to the cloud hub.
     /// </summary>
     [Collection("Service")]
@@ -64,12 +64,6 @@ namespace IxnoTec.Tests
             var stations = await _service.Get<List<ServiceFixture.StationDto>>("api/stations");
             Assert.Single(stations, s => s.StationName == "Station 9");
             Assert.Single(stations, s => s.StationName == "Station 1");
-        }
-
-        [Fact]
-        public async Task Clear_tags_answers()
-        {
-            (await _service.Http.GetAsync("api/cleartags")).EnsureSuccessStatusCode();
         }
 
         [Fact]

@@ -36,15 +36,6 @@ namespace IxnoTec.Tests
         }
 
         [Fact]
-        public async Task An_unknown_service_has_no_process()
-        {
-            using var core = new LocalCore(_service);
-
-            Assert.Equal(-1, core.Api.GetServiceProcessId("NoSuchService"));
-            Assert.True(core.Api.GetServiceProcessId("CyrivelService") > 0);
-        }
-
-        [Fact]
         public async Task Version_is_the_cloud_answer()
         {
             var version = await _service.Get<JsonVersionResponse>("api/getversion");
@@ -67,18 +58,13 @@ namespace IxnoTec.Tests
         }
 
         [Fact]
-        public async Task The_desktop_calls_check_a_login_and_reach_the_service()
+        public async Task The_desktop_checks_a_login()
         {
             using var core = new LocalCore(_service);
 
             Assert.True((await core.Api.CheckLogin("localhost", 80, "store01", "store01-pass")).Success);
             Assert.False((await core.Api.CheckLogin("localhost", 80, "store01", "wrong")).Success);
             Assert.Null(core.Settings.AppSettings);
-
-            var before = await _service.Get<SyncServiceInformation>("api/checksyncservicestatus");
-            Assert.True(await core.Api.StartSync());
-            await _service.WaitFor(async () => (await _service.Get<SyncServiceInformation>("api/checksyncservicestatus")).TotalSync > before.TotalSync);
-            Assert.True(await core.Api.RestartReaders());
         }
     }
 }

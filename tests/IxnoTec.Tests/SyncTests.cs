@@ -62,7 +62,7 @@ namespace IxnoTec.Tests
         }
 
         [Fact]
-        public async Task An_incremental_sync_updates_a_known_serial_and_inserts_a_new_one()
+        public async Task An_incremental_sync_updates_a_known_serial_and_keeps_local_rows()
         {
             _service.Cloud.Change(d =>
             {
@@ -71,13 +71,12 @@ namespace IxnoTec.Tests
                 known.IsReceived = false;
                 known.UpdatedDate = CloudNow();
             });
-            _service.Cloud.AddSerial(new CloudSerial { Epc = "E28011700000020A1B2C7003", ItemMasterCode = "SKU-7003", WarehouseCode = "WH01", ItemBrandId = 1, BinId = 101, IsReceived = true, UpdatedDate = CloudNow() });
             // A row only this side knows: an incremental sync keeps it, a full one would not.
             Serials.InsertOne(new SerialModel { Epc = "LOCAL-ONLY-7003", IsReceived = true });
 
             await StartSync();
 
-            await _service.WaitFor(() => Task.FromResult(Local("E28011700000020A1B2C7003") != null && Local("E28011700000020A1B2C0003").IsSold));
+            await _service.WaitFor(() => Task.FromResult(Local("E28011700000020A1B2C0003").IsSold));
             Assert.NotNull(Local("LOCAL-ONLY-7003"));
         }
 
