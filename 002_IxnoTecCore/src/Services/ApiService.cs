@@ -331,53 +331,31 @@ namespace IxnoTec.Core.Services
             {
                 try
                 {
-                    var request = new RestRequest("/V3/Authenticate/MiddlewareLogin", Method.Post);
-                    request.AddJsonBody(new JsonAuth()
-                    {
-                        Username = username,
-                        Password = password,
-                    });
                     // Login runs without a token check, since it is what creates the token.
-                    var response = await _restClient.ExecuteAsync(request);
+                    resp = await PostLogin(_restClient, username, password);
 
-                    if (response.StatusCode == HttpStatusCode.OK)
+                    // A 200 body that is literally null makes the deserializer return null,
+                    // and the next line then throws and is caught below as a failure.
+                    if (resp.Success)
                     {
-                        // A 200 body that is literally null makes the deserializer return null,
-                        // and the next line then throws and is caught below as a failure.
-                        resp = JsonSerializer.Deserialize<JsonAuthResponse>(response.Content, new JsonSerializerOptions()
-                        {
-                            PropertyNameCaseInsensitive = true
-                        });
+                        // AddDefaultHeader appends rather than replaces in RestSharp, so each
+                        // successful login adds another Authorization header to the shared
+                        // client; every later request carries whatever set of bearer values
+                        // has built up by then.
+                        _restClient.AddDefaultHeader("Authorization", "Bearer " + resp.AuthHeader.Token);
 
-                        if (resp.Success)
-                        {
-                            // AddDefaultHeader appends rather than replaces in RestSharp, so each
-                            // successful login adds another Authorization header to the shared
-                            // client; every later request carries whatever set of bearer values
-                            // has built up by then.
-                            _restClient.AddDefaultHeader("Authorization", "Bearer " + resp.AuthHeader.Token);
+                        // Settings may not exist yet on a first login, so they are created
+                        // before any field is written. RefreshToken has no such guard and
+                        // relies on settings already being there.
+                        _settingsService.AppSettings ??= new();
+                        _settingsService.AppSettings.Token = resp.AuthHeader.Token;
+                        _settingsService.AppSettings.RefreshToken = resp.AuthHeader.RefreshToken;
+                        _settingsService.AppSettings.ValidTill = resp.AuthHeader.ValidTill;
 
-                            // Settings may not exist yet on a first login, so they are created
-                            // before any field is written. RefreshToken has no such guard and
-                            // relies on settings already being there.
-                            _settingsService.AppSettings ??= new();
-                            _settingsService.AppSettings.Token = resp.AuthHeader.Token;
-                            _settingsService.AppSettings.RefreshToken = resp.AuthHeader.RefreshToken;
-                            _settingsService.AppSettings.ValidTill = resp.AuthHeader.ValidTill;
-
-                            // Only login stores the settings route; a refresh keeps the one saved
-                            // earlier.
-                            _settingsService.AppSettings.GetMiddlewareSettingsApi = resp.AuthHeader.GetMiddlewareSettingsApi;
-                            await _settingsService.WriteAsync();
-                        }
-                    }
-                    else
-                    {
-                        // On a non-200 reply ErrorMessage is often null, because RestSharp sets it
-                        // for transport failures rather than HTTP error statuses, so the message
-                        // can be empty.
-                        resp.Success = false;
-                        resp.Message = response.ErrorMessage;
+                        // Only login stores the settings route; a refresh keeps the one saved
+                        // earlier.
+                        _settingsService.AppSettings.GetMiddlewareSettingsApi = resp.AuthHeader.GetMiddlewareSettingsApi;
+                        await _settingsService.WriteAsync();
                     }
                 }
                 catch (Exception ex)
@@ -1139,15 +1117,13 @@ namespace IxnoTec.Core.Services
 
             return resp;
         }
-            /// <summary>
+        /// <summary>
         /// Tries a login against the given server with its own client, so the service's client,
         /// token and stored settings stay as they are. The scheme follows the port: 443 gives
         /// https, any other port http.
         /// </summary>
         public async Task<JsonAuthResponse> CheckLogin(string host, int port, string username, string password)
         {
-            JsonAuthResponse resp = new JsonAuthResponse();
-
             try
             {
                 var uriBuilder = new UriBuilder()
@@ -1159,34 +1135,36 @@ namespace IxnoTec.Core.Services
                 };
 
                 using var client = new RestClient(new RestClientOptions(baseUrl: uriBuilder.Uri));
-                var request = new RestRequest("V3/Authenticate/MiddlewareLogin", Method.Post);
-                request.AddJsonBody(new JsonAuth()
-                {
-                    Username = username,
-                    Password = password,
-                });
-                var response = await client.ExecuteAsync(request);
-
-                if (response.StatusCode == HttpStatusCode.OK)
-                {
-                    resp = JsonSerializer.Deserialize<JsonAuthResponse>(response.Content, new JsonSerializerOptions()
-                    {
-                        PropertyNameCaseInsensitive = true
-                    });
-                }
-                else
-                {
-                    resp.Success = false;
-                    resp.Message = response.ErrorMessage;
-                }
+                return await PostLogin(client, username, password);
             }
             catch (Exception ex)
             {
-                resp.Success = false;
-                resp.Message = ex.Message;
+                return new JsonAuthResponse { Success = false, Message = ex.Message };
             }
+        }
+        /// <summary>
+        /// Posts the login and reads the reply; the caller decides what a successful login changes.
+        /// </summary>
+        private static async Task<JsonAuthResponse> PostLogin(RestClient client, string username, string password)
+        {
+            var request = new RestRequest("/V3/Authenticate/MiddlewareLogin", Method.Post);
+            request.AddJsonBody(new JsonAuth()
+            {
+                Username = username,
+                Password = password,
+            });
+            var response = await client.ExecuteAsync(request);
 
-            return resp;
+            if (response.StatusCode == HttpStatusCode.OK)
+            {
+                return JsonSerializer.Deserialize<JsonAuthResponse>(response.Content, new JsonSerializerOptions()
+                {
+                    PropertyNameCaseInsensitive = true
+                });
+            }
+            // On a non-200 reply ErrorMessage is often null, because RestSharp sets it for
+            // transport failures rather than HTTP error statuses, so the message can be empty.
+            return new JsonAuthResponse { Success = false, Message = response.ErrorMessage };
         }
         /// <summary>
         /// Asks the local service (ServerConfig.Local and Port) to load stations new on the cloud.
