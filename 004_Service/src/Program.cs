@@ -224,6 +224,14 @@ internal class Program
         {
             var resp = new PelvilixJsonAuthenticate();
 
+            // The till logs in with the service's own user (ServerConfig.Username and Password).
+            if (username != serverConfig.Username || password != serverConfig.Password)
+            {
+                resp.Success = false;
+                resp.Message = "Invalid username or password";
+                return resp;
+            }
+
             var validTill = DateTime.Now.AddDays(7);
 
             resp.Token = new JsonToken()

@@ -160,9 +160,12 @@ namespace IxnoTec.Tests
             // The service keeps Singapore time.
             Assert.Contains(Sold.Find(x => x.Epc == Known).ToList(), s => s.Remark == "REF-1" && TimeZoneInfo.ConvertTimeBySystemTimeZoneId(s.CreatedDate.Value, "Singapore Standard Time").TimeOfDay == new TimeSpan(14, 30, 0));
 
-            var login = await (await _service.Http.PostAsync("api/v1/Pelvilix/Authenticate/APILogin?username=pos&password=pos", null)).Content.ReadFromJsonAsync<PelvilixJsonAuthenticate>();
+            var login = await (await _service.Http.PostAsync("api/v1/Pelvilix/Authenticate/APILogin?username=store01&password=store01-pass", null)).Content.ReadFromJsonAsync<PelvilixJsonAuthenticate>();
             Assert.True(login.Success);
             Assert.Equal("<api-token>", login.Token.Token);
+            var refused = await (await _service.Http.PostAsync("api/v1/Pelvilix/Authenticate/APILogin?username=store01&password=pos", null)).Content.ReadFromJsonAsync<PelvilixJsonAuthenticate>();
+            Assert.False(refused.Success);
+            Assert.Null(refused.Token);
         }
 
         [Fact]

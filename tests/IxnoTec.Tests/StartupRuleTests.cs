@@ -34,6 +34,9 @@ namespace IxnoTec.Tests
 
             Assert.False(start.IsCompleted);
             Assert.Null(core.Settings.AppSettings);
+            // A stop request ends the retry.
+            stop.Cancel();
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => start.WaitAsync(TimeSpan.FromSeconds(10)));
         }
 
         [Fact]

@@ -51,7 +51,8 @@ namespace IxnoTec.Service
 
             _logService.LogWrite("Logging in...");
 
-            // 1. Using Polly to perform login with retries
+            // 1. Using Polly to perform login with retries; a stop request ends the wait between
+            // attempts with an OperationCanceledException.
             var result = await Policy
                 .Handle<HttpRequestException>()
                 .OrResult<JsonDataClass.JsonAuthResponse>(r => !r.Success)
@@ -63,7 +64,7 @@ namespace IxnoTec.Service
                         _logService.LogWrite($"Login failed. Retrying in {delay.Seconds}s");
                     }
                 )
-                .ExecuteAsync(async () => await _apiService.ApiLogin(_serverConfig.Username, _serverConfig.Password));
+                .ExecuteAsync(async _ => await _apiService.ApiLogin(_serverConfig.Username, _serverConfig.Password), token);
 
             if (!result.Success)
             {
