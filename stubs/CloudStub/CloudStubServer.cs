@@ -72,18 +72,16 @@ namespace CloudStub
         }
 
         /// <summary>
-        /// RestSharp appends a header per login or refresh, so any of the bearer values may be the
-        /// live one: "Bearer a, Bearer b" or several headers. SignalR's websocket may send the
-        /// token as access_token in the query string instead.
+        /// One bearer value in the Authorization header ("Bearer a, Bearer b" is refused).
+        /// SignalR's websocket may send the token as access_token in the query string instead.
         /// </summary>
         private static bool HasValidToken(HttpContext ctx, CloudData data)
         {
-            var values = ctx.Request.Headers.Authorization
-                .SelectMany(h => h.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
-                .Where(v => v.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
-                .Select(v => v.Substring(7).Trim())
-                .Concat(ctx.Request.Query["access_token"]);
-            return values.Any(v => !string.IsNullOrEmpty(v) && data.IsValidToken(v));
+            string header = ctx.Request.Headers.Authorization;
+            string token = header != null && header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase)
+                ? header.Substring(7).Trim()
+                : ctx.Request.Query["access_token"];
+            return !string.IsNullOrEmpty(token) && data.IsValidToken(token);
         }
 
         private static IResult Answer(object body)

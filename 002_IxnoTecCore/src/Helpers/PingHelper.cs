@@ -46,7 +46,7 @@ namespace IxnoTec.Core.Helpers
                     Scheme = scheme
                 };
 
-                RestClient client = new RestClient();
+                using RestClient client = new RestClient();
 
                 using var cts = new CancellationTokenSource(timeoutMs);
                 var request = new RestRequest(uri.ToString());

@@ -90,7 +90,7 @@ namespace IxnoTec.Core.Services
                 ServerInformation resp = new ServerInformation();
 
                 //check service status
-                var controller = new ServiceController("CyrivelService");
+                using var controller = new ServiceController("CyrivelService");
                 switch (controller.Status)
                 {
                     case ServiceControllerStatus.Running:
@@ -215,7 +215,7 @@ namespace IxnoTec.Core.Services
         }
         public int GetServiceProcessId(string serviceName)
         {
-            var service = new ServiceController(serviceName);
+            using var service = new ServiceController(serviceName);
 
             // Backslashes and single quotes are escaped so the service name cannot end the quoted
             // WQL literal early. Backslashes are doubled first; doing it after the quote step
@@ -247,9 +247,8 @@ namespace IxnoTec.Core.Services
         /// <summary>
         /// CPU percentage is the processor time the process used between two calls, divided by the
         /// wall time between them multiplied by the core count. Example: 400 ms of CPU over 1000 ms
-        /// on 4 cores gives 400 / (1000 * 4) * 100 = 10%. The first call measures from construction
-        /// time with zero previous CPU time, so it reports the process's total CPU time since it
-        /// started over a short window and can read far above 100%.
+        /// on 4 cores gives 400 / (1000 * 4) * 100 = 10%. The first call, with no previous CPU time,
+        /// measures from the process's start, so it reports the average since the start.
         /// </summary>
         private double GetCpuUsage(int pid)
         {
@@ -260,7 +259,7 @@ namespace IxnoTec.Core.Services
             // Both operands are TimeSpans from the same process, so the difference is processor
             // milliseconds spent since the last sample.
             var cpuUsed = (curCpuTime - _prevCpuTime).TotalMilliseconds;
-            var totalMS = (now - _prevTime).TotalMilliseconds;
+            var totalMS = (now - (_prevCpuTime == TimeSpan.Zero ? process.StartTime.ToUniversalTime() : _prevTime)).TotalMilliseconds;
             var cpuCount = Environment.ProcessorCount;
 
             var usage = cpuUsed / (totalMS * cpuCount) * 100.0;
@@ -338,11 +337,10 @@ namespace IxnoTec.Core.Services
                     // and the next line then throws and is caught below as a failure.
                     if (resp.Success)
                     {
-                        // AddDefaultHeader appends rather than replaces in RestSharp, so each
-                        // successful login adds another Authorization header to the shared
-                        // client; every later request carries whatever set of bearer values
-                        // has built up by then.
-                        _restClient.AddDefaultHeader("Authorization", "Bearer " + resp.AuthHeader.Token);
+                        // AddDefaultHeader would append a second Authorization header in
+                        // RestSharp, so the bearer value of an earlier login or refresh is
+                        // replaced instead.
+                        _restClient.DefaultParameters.ReplaceParameter(new HeaderParameter("Authorization", "Bearer " + resp.AuthHeader.Token));
 
                         // Settings may not exist yet on a first login, so they are created
                         // before any field is written. RefreshToken has no such guard and
@@ -396,9 +394,8 @@ namespace IxnoTec.Core.Services
 
                         if (resp.Success)
                         {
-                            // Same as login: the new bearer value is added as a further default
-                            // header on the shared client, not swapped in for the earlier one.
-                            _restClient.AddDefaultHeader("Authorization", "Bearer " + resp.AuthHeader.Token);
+                            // Same as login: the new bearer value replaces the earlier one.
+                            _restClient.DefaultParameters.ReplaceParameter(new HeaderParameter("Authorization", "Bearer " + resp.AuthHeader.Token));
 
                             _settingsService.AppSettings.Token = resp.AuthHeader.Token;
                             _settingsService.AppSettings.RefreshToken = resp.AuthHeader.RefreshToken;

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.SignalR.Client;
+using Serilog;
 using System;
 using System.Threading.Tasks;
 
@@ -42,7 +43,7 @@ namespace IxnoTec.Core.Services
             {
                 IsConnected = false;
                 await Task.Delay(2000); // Wait briefly before attempting to reconnect
-                await Connection.StartAsync();
+                await ConnectAsync();
             };
             Connection.Reconnected += (connectionId) =>
             {
@@ -55,12 +56,13 @@ namespace IxnoTec.Core.Services
                 return Task.CompletedTask;
             };
 
-            // Not awaited, so Initialize returns before a connection exists; this retries with no
-            // delay until StartAsync succeeds.
+            // Not awaited, so Initialize returns before a connection exists; this retries every two
+            // seconds until StartAsync succeeds.
             Task.Run(async () =>
             {
                 while (!await ConnectAsync())
                 {
+                    await Task.Delay(2000);
                 }
             });
         }
@@ -75,6 +77,7 @@ namespace IxnoTec.Core.Services
             }
             catch (Exception ex)
             {
+                Log.Error(ex, "{@Function} Error Information: {@Error}", "SignalRService.ConnectAsync", ex.Message);
                 return false;
             }
         }
