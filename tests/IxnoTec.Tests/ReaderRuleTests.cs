@@ -95,6 +95,8 @@ namespace IxnoTec.Tests
             Call("PostTimer_Elapsed", null, null);
             await WaitForRaw(1000);
             Assert.Equal(500, _queue.Count);
+            // The periodic clear keeps the reads not yet written.
+            Call("ClearTimer_Elapsed", null, null);
             Call("PostTimer_Elapsed", null, null);
             await WaitForRaw(1500);
         }

@@ -21,8 +21,8 @@ namespace IxnoTec.Tests
             _service = service;
         }
 
-        // The service drops its queue every 10 seconds, so a read taken just before that is
-        // lost: the read is repeated until it is stored.
+        // A read sent while the service is still reconnecting to the reader is lost: the read is
+        // repeated until it is stored.
         private async Task<RawSerialModel> ReadUntilStored(string epc, Func<Task> read)
         {
             RawSerialModel raw = null;

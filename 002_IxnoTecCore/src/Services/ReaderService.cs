@@ -168,14 +168,14 @@ namespace IxnoTec.Core.Services
         }
 
         /// <summary>
-        /// Runs every 10 seconds and drops both the tag map and any reads not yet written. A read
-        /// that arrives just before a clear may never reach the database.
+        /// Runs every 10 seconds and drops the tag map. Reads not yet written stay queued for the
+        /// post timer.
         /// </summary>
-        private async void ClearTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        private void ClearTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             try
             {
-                await ClearTags();
+                _tags.Clear();
             }
             catch (Exception ex)
             {
@@ -360,10 +360,12 @@ namespace IxnoTec.Core.Services
                                     readerModel.TagRead += Reader_TagRead;
                                     readerModel.DisconnectStatus += ReaderModel_DisconnectStatus;
                                     readerModel.ConnectStatus += ReaderModel_ConnectStatus;                                                                        
-                                    this._readers.Add(readerModel);
+                                    // The shared lists are replaced, not changed, so threads
+                                    // enumerating them (tag reads, status) are not disturbed.
+                                    this._readers = this._readers.Append(readerModel).ToList();
                                     stationModel.Readers.Add(readerModel);
                                 }
-                                this._stations.Add(stationModel);
+                                this._stations = this._stations.Append(stationModel).ToList();
                             }
                         }
                     }
@@ -443,9 +445,9 @@ namespace IxnoTec.Core.Services
 
                 if (!tag.IsNedap)
                 {
-                    // This expects a loaded reader whose name matches tag.READER. If none matches,
-                    // FirstOrDefault gives null and the whole batch call throws here.
-                    var antenna = this._stations.SelectMany(x => x.Readers).Where(x => x.ReaderName == tag.READER).FirstOrDefault().AntennaList.Where(x => x.AntennaId == tag.ANTENNA).FirstOrDefault();
+                    // A tag of a reader not in the station lists finds no antenna and is not
+                    // stored.
+                    var antenna = this._stations.SelectMany(x => x.Readers).Where(x => x.ReaderName == tag.READER).FirstOrDefault()?.AntennaList.Where(x => x.AntennaId == tag.ANTENNA).FirstOrDefault();
                     if (antenna != null)
                     {
 
@@ -558,11 +560,9 @@ namespace IxnoTec.Core.Services
                             var station = this._stations.Where(x => x.StationName == device.Station).FirstOrDefault();
                             if (station != null)
                             {
-                                // The disconnected reader is removed and a new object is built
-                                // with the same settings and the same antenna list instance. The
-                                // old object is not unsubscribed from the events here.
-                                station.Readers.Remove(device);
-
+                                // A new object is built with the same settings and the same
+                                // antenna list instance, and takes the disconnected reader's place.
+                                // The old object is not unsubscribed from the events here.
                                 // A reader that never connects is rebuilt on every 10-second tick.
                                 ReaderModel newDevice = new ReaderModel(device.IPAddress, device.IsNedap, _logService)
                                 {
@@ -576,7 +576,9 @@ namespace IxnoTec.Core.Services
                                 newDevice.DisconnectStatus += ReaderModel_DisconnectStatus;
                                 newDevice.ConnectStatus += ReaderModel_ConnectStatus;
 
-                                station.Readers.Add(newDevice);
+                                // The list is replaced, not changed, so threads enumerating the
+                                // old one (tag reads, status queries) are not disturbed.
+                                station.Readers = station.Readers.Select(r => r == device ? newDevice : r).ToList();
                             }
                         }                        
                     }
