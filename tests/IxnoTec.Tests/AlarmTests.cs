@@ -33,11 +33,8 @@ namespace IxnoTec.Tests
 
         private Task<AlarmServiceInformation> Status() => _service.Get<AlarmServiceInformation>("api/checkalarmservicestatus");
 
-        private static async Task<string> Gate(string line)
+        private static async Task<string> Gate(NetworkStream stream, string line)
         {
-            using var gate = new TcpClient();
-            await gate.ConnectAsync("127.0.0.1", 4444);
-            var stream = gate.GetStream();
             await stream.WriteAsync(Encoding.UTF8.GetBytes(line));
             var buffer = new byte[1024];
             int read = await stream.ReadAsync(buffer).AsTask().WaitAsync(TimeSpan.FromSeconds(10));
@@ -54,11 +51,16 @@ namespace IxnoTec.Tests
         public async Task The_gate_gets_one_digit_per_epc_and_its_reads_are_logged()
         {
             var before = await Status();
+            using var gate = new TcpClient();
+            await gate.ConnectAsync("127.0.0.1", 4444);
 
+            // A message no longer than the prefix holds no EPC; the connection stays.
+            Assert.Equal("\n", await Gate(gate.GetStream(), "GATE0"));
             // The last piece is shorter than an EPC and is dropped.
-            string reply = await Gate($"GATE00001{OnShelf},{Sold},{Unknown},E2801");
+            string reply = await Gate(gate.GetStream(), $"GATE00001{OnShelf},{Sold},{Unknown},E2801");
 
             Assert.Equal("0,1,1\n", reply);
+            // Stored while the gate stays connected.
             await _service.WaitFor(() => Task.FromResult(Logs.CountDocuments(FilterDefinition<AntiTheftLogModel>.Empty) == 3));
             var logs = Logs.Find(FilterDefinition<AntiTheftLogModel>.Empty).ToList();
             Assert.All(logs, l => Assert.Equal(ServiceFixture.StoreCode, l.StoreCode));

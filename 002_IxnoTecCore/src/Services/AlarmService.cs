@@ -34,6 +34,8 @@ namespace IxnoTec.Core.Services
         private DateTime _lastAlarm;
         private double _todayTotalAlarm = 0;
         private double _lastHourTotalAlarm = 0;
+        // Gate connections and the event websocket log alarms on their own threads.
+        private readonly object _counterLock = new object();
 
         public AlarmService(ApiService apiService, SettingsService settingsService, IHubContext<ServiceHub> hubContext, IMongoDatabase database, LogService logService)
         {
@@ -65,6 +67,7 @@ namespace IxnoTec.Core.Services
                     ts.Cancel();
                 }
                 ts = new CancellationTokenSource();
+                var token = ts.Token;
 
                 Task.Run(async () =>
                 {
@@ -79,10 +82,10 @@ namespace IxnoTec.Core.Services
                         Log("StartListener", "Client connected.");
                         _ = HandleClientAsync(client);
 
-                        if (ts.Token.IsCancellationRequested)
+                        if (token.IsCancellationRequested)
                         {
                             Log("StartListener", "Task cancelled");
-                            continue;
+                            break;
                         }
                     }
                 });
@@ -117,7 +120,6 @@ namespace IxnoTec.Core.Services
 
             try
             {
-                List<Tuple<string, bool, bool, DateTime>> epc_listing = new List<Tuple<string, bool, bool, DateTime>>();
                 var serial_collection = _database.GetCollection<SerialModel>("a_item_serial");
 
                 while (true)
@@ -133,13 +135,15 @@ namespace IxnoTec.Core.Services
                     Log("HandleClientAsync", $"Received: {message}");
 
                     string replyMessage = "";
-                    string epcMessage = message.Substring(9);
+                    // A message no longer than the 9-character prefix holds no EPC.
+                    string epcMessage = message.Length > 9 ? message.Substring(9) : string.Empty;
                     List<string> epc_list = new List<string>(epcMessage.Split(","));
                     if (epc_list[epc_list.Count - 1].Length < 24)
                     {
                         epc_list.RemoveAt(epc_list.Count - 1);
                     }
 
+                    List<Tuple<string, bool, bool, DateTime>> epc_listing = new List<Tuple<string, bool, bool, DateTime>>();
                     int count = 0;
                     foreach (string epc in epc_list)
                     {
@@ -189,11 +193,13 @@ namespace IxnoTec.Core.Services
                     byte[] replyBytes = Encoding.UTF8.GetBytes(replyMessage);
                     await stream.WriteAsync(replyBytes, 0, replyBytes.Length);
                     Log("HandleClientAsync", $"Reply sent to client: {replyMessage}");
-                }
 
-                if (epc_listing.Any())
-                {
-                    await AntiTheftLogging(epc_listing);
+                    // Each message's reads are stored once it is answered, not when the gate
+                    // disconnects.
+                    if (epc_listing.Any())
+                    {
+                        await AntiTheftLogging(epc_listing);
+                    }
                 }
             }
             catch (Exception ex)
@@ -296,6 +302,8 @@ namespace IxnoTec.Core.Services
         private async Task ReceiveData(CancellationToken cancellationToken)
         {
             var buffer = new byte[4096];
+            // A message longer than the buffer, or sent in several frames, is put together here.
+            var message = new MemoryStream();
             try
             {
                 while (webSocket.State == WebSocketState.Open)
@@ -304,7 +312,13 @@ namespace IxnoTec.Core.Services
 
                     if (result.MessageType == WebSocketMessageType.Text)
                     {
-                        string json = Encoding.UTF8.GetString(buffer, 0, result.Count);
+                        message.Write(buffer, 0, result.Count);
+                        if (!result.EndOfMessage)
+                        {
+                            continue;
+                        }
+                        string json = Encoding.UTF8.GetString(message.ToArray());
+                        message.SetLength(0);
                         try
                         {
                             Log("ReceiveData", $"Received event data: {json}");
@@ -375,20 +389,26 @@ namespace IxnoTec.Core.Services
             {
                 var jsonAntiTheftLoggingUpdate = new PelvilixJsonAntiTheftLoggingUpdate();
 
-                CheckTimeReset();
+                lock (_counterLock)
+                {
+                    CheckTimeReset();
+                }
                 foreach (var epc in epc_listing)
                 {
                     if (epc.Item3 == true)
                     {
-                        _lastAlarm = epc.Item4;
-                        if (epc.Item4.Date == DateTime.Today)
+                        lock (_counterLock)
                         {
-                            _todayTotalAlarm += 1;
-                        }
+                            _lastAlarm = epc.Item4;
+                            if (epc.Item4.Date == DateTime.Today)
+                            {
+                                _todayTotalAlarm += 1;
+                            }
 
-                        if (epc.Item4.Hour == DateTime.Now.Hour)
-                        {
-                            _lastHourTotalAlarm += 1;
+                            if (epc.Item4.Hour == DateTime.Now.Hour)
+                            {
+                                _lastHourTotalAlarm += 1;
+                            }
                         }
                     }
 
