@@ -45,6 +45,7 @@ internal static class Query
         "$in" => op.Value.AsBsonArray.Any(v => EqualsAny(values, v)),
         "$gt" => CompareAny(values, op.Value, c => c > 0),
         "$gte" => CompareAny(values, op.Value, c => c >= 0),
+        "$lte" => CompareAny(values, op.Value, c => c <= 0),
         _ => throw new CommandError(2, "BadValue", $"unknown operator: {op.Name}"),
     };
 

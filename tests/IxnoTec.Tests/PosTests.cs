@@ -1,3 +1,4 @@
+using CloudStub;
 using JsonDataClass;
 using JsonDataClass.Mongo;
 using JsonDataClass.Pelvilix;
@@ -78,6 +79,20 @@ namespace IxnoTec.Tests
             Assert.Equal("SKU-1001", Assert.Single(cloud.Serials).ItemMasterCode);
             Assert.NotNull(Serials.Find(x => x.Epc == CloudOnly).FirstOrDefault());
             Assert.Equal("Serial not found", unknown.Message);
+
+            // A brand no sync has listed: with EnableBrandSync off the cloud's answer is kept.
+            const string OtherBrand = "E28011700000020A1B2C8099";
+            _service.Cloud.AddSerial(new CloudSerial { Epc = OtherBrand, ItemMasterCode = "SKU-8099", WarehouseCode = "WH01", ItemBrandId = 99, BinId = 809, IsReceived = true });
+            try
+            {
+                var other = await _service.Get<JsonSerialInfoResponse>($"api/v2/sales/GetEpcInformationByEpc?epc={OtherBrand}&posId=1");
+                Assert.Equal("SKU-8099", Assert.Single(other.Serials).ItemMasterCode);
+            }
+            finally
+            {
+                _service.Cloud.Change(d => d.Serials.RemoveAll(s => s.Epc == OtherBrand));
+                Serials.DeleteMany(x => x.Epc == OtherBrand);
+            }
         }
 
         [Fact]

@@ -79,7 +79,8 @@ namespace IxnoTec.Core.Hubs
 
         public async Task ManageStream(string isEnabled)
         {
-            if (!string.IsNullOrEmpty(isEnabled))
+            // Only an authenticated connection controls its stream.
+            if (!string.IsNullOrEmpty(isEnabled) && PosConnections.ContainsKey(Context.ConnectionId))
             {
                 if (isEnabled.ToLower() == "start"){
                     _logService.LogMongoSignalR("ManageStream", "pos", PosConnections[Context.ConnectionId].PosId.ToString(), $"Reading started");

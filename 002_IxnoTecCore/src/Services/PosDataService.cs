@@ -55,7 +55,15 @@ namespace IxnoTec.Core.Services
 
             while (!stoppingToken.IsCancellationRequested)
             {
-                await ProcessSerials();
+                // A failed poll, such as a database error, is logged and the next poll goes on.
+                try
+                {
+                    await ProcessSerials();
+                }
+                catch (Exception ex)
+                {
+                    _logService.LogError(nameof(ProcessSerials), ex);
+                }
                 // Cancellation throws from the delay, so ExecuteAsync ends with
                 // OperationCanceledException and never reaches the await on the worker.
                 await Task.Delay(300, stoppingToken);
@@ -121,10 +129,12 @@ namespace IxnoTec.Core.Services
                                     cloudQueryList = ax.Select(x => x.Epc).ToList();
                                 }
 
-                                // The raw reads are deleted by EPC regardless of POS or date. This
-                                // also removes reads of the same EPC that belong to other
-                                // connections and have not been processed yet.
-                                rawcollection.DeleteMany(Builders<RawSerialModel>.Filter.In(x => x.Epc, ax.Select(x => x.Epc)));
+                                // Only the reads processed here are deleted: a newer read of the
+                                // same EPC, for this or another POS, has a later CreatedDate and
+                                // stays.
+                                rawcollection.DeleteMany(Builders<RawSerialModel>.Filter.And(
+                                    Builders<RawSerialModel>.Filter.In(x => x.Epc, ax.Select(x => x.Epc)),
+                                    Builders<RawSerialModel>.Filter.Lte(x => x.CreatedDate, ax.Max(x => x.CreatedDate))));
 
                                 if (cloudQueryList.Count > 0)
                                 {
@@ -145,7 +155,8 @@ namespace IxnoTec.Core.Services
                 try
                 {
                     // ReadAsync waits until an item arrives. When cancelled it throws, the catch
-                    // swallows the exception, and the while check then ends the loop.
+                    // swallows the exception, and the while check then ends the loop. Other
+                    // failures are logged and the item is dropped.
                     var item = await _cloudQueue.Reader.ReadAsync(cancellationToken);
 
                     if (item.Serials.Count > 0)
@@ -169,8 +180,12 @@ namespace IxnoTec.Core.Services
                         }
                     }
                 }
-                catch (Exception)
+                catch (OperationCanceledException)
                 {
+                }
+                catch (Exception ex)
+                {
+                    _logService.LogError(nameof(ProcessCloudQueue), ex);
                 }
             }
         }

@@ -283,9 +283,12 @@ namespace IxnoTec.Core.Services
                                 resp.Success = true;
                                 // All raw reads for this till are removed, not just those inside
                                 // the cutoff window, so older reads never carry into the next
-                                // request. This runs after the cloud calls, so if one of them
-                                // throws, the reads stay for a retry.
-                                rawcollection.DeleteMany(MongoDB.Driver.Builders<RawSerialModel>.Filter.AnyEq(x => x.AntennaName, posId));
+                                // request; reads newer than the ones found here stay for it. This
+                                // runs after the cloud calls, so if one of them throws, the reads
+                                // stay for a retry.
+                                rawcollection.DeleteMany(MongoDB.Driver.Builders<RawSerialModel>.Filter.And(
+                                    MongoDB.Driver.Builders<RawSerialModel>.Filter.AnyEq(x => x.AntennaName, posId),
+                                    MongoDB.Driver.Builders<RawSerialModel>.Filter.Lte(x => x.CreatedDate, rawscannedserials.Max(x => x.CreatedDate))));
                             }
                             else
                             {
@@ -328,8 +331,11 @@ namespace IxnoTec.Core.Services
                                     // Raw reads are cleared only when the cloud answered with
                                     // serials, even if the brand filter then dropped them all.
                                     // When the cloud fails or returns nothing, the reads stay
-                                    // until they age out of the window.
-                                    rawcollection.DeleteMany(MongoDB.Driver.Builders<RawSerialModel>.Filter.AnyEq(x => x.AntennaName, posId));
+                                    // until they age out of the window. Reads newer than the ones
+                                    // found here stay for the next request.
+                                    rawcollection.DeleteMany(MongoDB.Driver.Builders<RawSerialModel>.Filter.And(
+                                        MongoDB.Driver.Builders<RawSerialModel>.Filter.AnyEq(x => x.AntennaName, posId),
+                                        MongoDB.Driver.Builders<RawSerialModel>.Filter.Lte(x => x.CreatedDate, rawscannedserials.Max(x => x.CreatedDate))));
                                 }
                                 else
                                 {
@@ -439,10 +445,8 @@ namespace IxnoTec.Core.Services
                         JsonSerialSoldInfoResponse apiresponse = await _apiService.CloudQuerySerials(new List<string>{epc}, posId).ConfigureAwait(false);
                         if(apiresponse.Success && apiresponse.Serials.Count > 0)
                         {
-                            // Unlike the other paths, this one filters by BrandIds even when
-                            // EnableBrandSync is off, so an unknown tag of a brand not listed is
-                            // reported as not found.
-                            var filteredSerials = apiresponse.Serials.Where(x => _settingsService.AppSettings.BrandIds.Contains(x.ItemBrandId)).ToList();
+                            // As on the other paths, BrandIds filters only when EnableBrandSync is on.
+                            var filteredSerials = _settingsService.AppSettings.EnableBrandSync ? apiresponse.Serials.Where(x => _settingsService.AppSettings.BrandIds.Contains(x.ItemBrandId)).ToList() : apiresponse.Serials;
                             if(filteredSerials != null && filteredSerials.Count > 0)
                             {
                                 var serials = filteredSerials.Select(serial => new SerialModel
