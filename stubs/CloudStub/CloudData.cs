@@ -102,6 +102,12 @@ namespace CloudStub
         /// How many postings were refused while RejectPostings was on.
         /// </summary>
         public int RejectedPostings { get; set; }
+
+        /// <summary>
+        /// When true the serial pages (GetSerialBySyncDateApi) answer 500.
+        /// </summary>
+        public bool FailSerialFetch { get; set; }
+
         /// <summary>
         /// The settings route handed out at login (AuthHeader.GetMiddlewareSettingsApi).
         /// </summary>

@@ -253,6 +253,11 @@ namespace CloudStub
         /// </summary>
         private static async Task SerialsBySyncDate(HttpContext ctx, CloudData data)
         {
+            if (data.FailSerialFetch)
+            {
+                ctx.Response.StatusCode = StatusCodes.Status500InternalServerError;
+                return;
+            }
             var post = await ReadBody<JsonSerialSoldInfoPost>(ctx);
             if (post == null)
             {

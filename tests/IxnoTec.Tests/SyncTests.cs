@@ -131,6 +131,55 @@ namespace IxnoTec.Tests
         }
 
         [Fact]
+        public async Task A_row_still_being_posted_is_not_posted_again_by_the_next_pass()
+        {
+            const string Epc = "E28011700000020A1B2C7101";
+            var sold = _service.Db.GetCollection<MarkSoldSerialModel>("a_sold_serial");
+            int rejected = _service.Cloud.Read(d => d.RejectedPostings);
+            _service.Cloud.Change(d => d.RejectPostings = true);
+            try
+            {
+                // An EPC the cloud does not know, so no cloud serial changes.
+                sold.InsertOne(new MarkSoldSerialModel { Epc = Epc, ItemMasterCode = "SKU-7101", Qty = 1, PosId = "1", CreatedDate = DateTime.Now });
+                await StartSync();
+                await StartSync();
+
+                // Refused twice, then taken on a retry while the second pass waits.
+                await _service.WaitFor(() => Task.FromResult(_service.Cloud.Read(d => d.RejectedPostings) >= rejected + 2));
+            }
+            finally
+            {
+                _service.Cloud.Change(d => d.RejectPostings = false);
+            }
+
+            await _service.WaitFor(() => Task.FromResult(sold.CountDocuments(x => x.Epc == Epc) == 0));
+            await Task.Delay(3500);
+            Assert.Single(_service.Cloud.GetMarkSoldPostings(), p => p.Epc == Epc);
+        }
+
+        [Fact]
+        public async Task Serials_of_a_failed_fetch_are_asked_for_again_on_the_next_pass()
+        {
+            var before = await Status();
+            _service.Cloud.Change(d => d.FailSerialFetch = true);
+            try
+            {
+                _service.Cloud.AddSerial(new CloudSerial { Epc = "E28011700000020A1B2C7201", ItemMasterCode = "SKU-7201", WarehouseCode = "WH01", ItemBrandId = 1, BinId = 101, IsReceived = true, UpdatedDate = CloudNow() });
+                await StartSync();
+
+                // The page and its 5 retries fail.
+                await _service.WaitFor(async () => (await Status()).FailedSync > before.FailedSync, 30);
+            }
+            finally
+            {
+                _service.Cloud.Change(d => d.FailSerialFetch = false);
+            }
+
+            await StartSync();
+            await _service.WaitFor(() => Task.FromResult(Local("E28011700000020A1B2C7201") != null));
+        }
+
+        [Fact]
         public async Task No_serials_found_is_not_retried_and_counts_as_a_failed_sync()
         {
             // Bins one by one, pages of 2: bin 501's page holds both its changes and is full, and

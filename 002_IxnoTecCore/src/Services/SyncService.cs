@@ -125,7 +125,9 @@ namespace IxnoTec.Core.Services
 
                 if (_settingsService.AppSettings.EnableMarkSoldSync == true)
                 {
-                    GetPendingData();
+                    // Awaited inside the semaphore, so the next pass does not read and post the
+                    // same rows while these are still being posted.
+                    await GetPendingData();
                 }
 
                 if (_settingsService.AppSettings.EnableSerialSync == true)
@@ -178,6 +180,8 @@ namespace IxnoTec.Core.Services
                     if (resp.Success)
                     {
                         DateTime? lastBatchTimestamp = null;
+                        // Set when a bin group could not be fetched or written in full.
+                        bool serialsMissed = false;
                         int batchsize = _settingsService.AppSettings.BatchSize;
                         long batchLastId = 0;
                         List<SerialModel> mongoData = new List<SerialModel>();
@@ -301,22 +305,30 @@ namespace IxnoTec.Core.Services
                                     }
                                     catch (Exception ex)
                                     {
-                                        // A write error is logged and the while loop carries on
-                                        // with the same cursors, so the next request asks for the
-                                        // same page.
+                                        // A write error is logged. A full sync has already moved
+                                        // its cursor and goes on with the next page; an incremental
+                                        // one ends this bin group, which is asked for again on a
+                                        // later pass.
                                         _logService.LogSyncError("PerformServerSync", ex);
+                                        if (_settingsService.AppSettings.AlwaysFullSync != true)
+                                        {
+                                            serialsMissed = true;
+                                            break;
+                                        }
                                     }
                                 }
                                 else
                                 {
                                     // This counter is cleared each new day by CheckTimeReset.
                                     _totalFailedSync++;
-                                    _logService.LogSync("PerformServerSync", $"Message: {serialresp.Message}, StartId: {resp.StartId}, EndId: {resp.EndId}, Brands: {string.Join(", ", resp.ItemBrandIds)}, LastBatchTimestamp: {lastBatchTimestamp}");
+                                    _logService.LogSync("PerformServerSync", $"Message: {serialresp.Message}, StartId: {resp.StartId}, EndId: {resp.EndId}, Brands: {string.Join(", ", resp.ItemBrandIds ?? new List<int>())}, LastBatchTimestamp: {lastBatchTimestamp}");
                                     if (serialresp.Message != null)
                                         Log(serialresp.Message);
-                                    // On failure, LastSync falls back to the local time recorded
-                                    // when this pass began.
+                                    // An empty page ends the group and LastSync falls back to the
+                                    // local time recorded when this pass began. Any other failure
+                                    // leaves serials unfetched: LastSync goes back below.
                                     _settingsService.AppSettings.LastSync = _lastSyncDate;
+                                    serialsMissed |= serialresp.Message != "No serials found to sync";
                                     break;
                                 }
 
@@ -327,7 +339,20 @@ namespace IxnoTec.Core.Services
                             lastBatchTimestamp = null;
                         }
 
-                        await _apiService.UpdateMiddlewareSettings(_settingsService.AppSettings.LastSync.Value);
+                        // A pass that missed serials keeps LastSync where it began (null after a
+                        // full sync, which forces the next one to be full), so they are asked for
+                        // again.
+                        if (serialsMissed)
+                        {
+                            _settingsService.AppSettings.LastSync = syncTime;
+                        }
+
+                        // LastSync is still null after a full sync that stored no serial; the
+                        // cloud then keeps its sync time.
+                        if (_settingsService.AppSettings.LastSync != null)
+                        {
+                            await _apiService.UpdateMiddlewareSettings(_settingsService.AppSettings.LastSync.Value);
+                        }
                         await _settingsService.WriteAsync();
                     }
                 }
@@ -349,7 +374,7 @@ namespace IxnoTec.Core.Services
         /// Pushes locally recorded sold serials and anti-theft logs to the cloud in batches. Each
         /// batch is deleted locally only after it is accepted.
         /// </summary>
-        private async void GetPendingData()
+        private async Task GetPendingData()
         {
             try
             {
