@@ -27,35 +27,44 @@ namespace IxnoTec.UI.Services
         /// </summary>
         public async void Initialize()
         {
-            // Only a connected previous connection is disposed before it is replaced.
-            if (Connection is not null && Connection.State == HubConnectionState.Connected)
+            // Failures, such as a missing or malformed service config, are caught here: an async
+            // void method would otherwise raise them on the UI thread, past the constructor's catch.
+            try
             {
-                await Connection.DisposeAsync();
+                // Only a connected previous connection is disposed before it is replaced.
+                if (Connection is not null && Connection.State == HubConnectionState.Connected)
+                {
+                    await Connection.DisposeAsync();
+                }
+
+                string json = System.IO.File.ReadAllText(ConfigPathResolver.GetServiceConfigPath());
+                var configurations = JsonSerializer.Deserialize<Configuration>(json);
+
+                Connection = new HubConnectionBuilder()
+                        .WithUrl($"http://{configurations.ServerConfig.Local}:{configurations.ServerConfig.Port}/ServiceHub")
+                        .WithAutomaticReconnect()
+                        .Build();
+
+                Connection.Reconnected += (connectionId) =>
+                {
+                    return Task.CompletedTask;
+                };
+
+                Connection.Reconnecting += (error) =>
+                {
+                    return Task.CompletedTask;
+                };
+
+                // Start failures are retried back to back until one succeeds, off the caller's
+                // thread.
+                _ = Task.Run(async () =>
+                {
+                    while (!await ConnectAsync()) ;
+                });
             }
-
-            string json = System.IO.File.ReadAllText(ConfigPathResolver.GetServiceConfigPath());
-            var configurations = JsonSerializer.Deserialize<Configuration>(json);
-
-            Connection = new HubConnectionBuilder()
-                    .WithUrl($"http://{configurations.ServerConfig.Local}:{configurations.ServerConfig.Port}/ServiceHub")
-                    .WithAutomaticReconnect()
-                    .Build();
-
-            Connection.Reconnected += (connectionId) =>
+            catch (Exception)
             {
-                return Task.CompletedTask;
-            };
-
-            Connection.Reconnecting += (error) =>
-            {
-                return Task.CompletedTask;
-            };
-
-            // Start failures are retried back to back until one succeeds, off the caller's thread.
-            _ = Task.Run(async () =>
-            {
-                while (!await ConnectAsync()) ;
-            });
+            }
         }
 
 

@@ -37,10 +37,9 @@ namespace IxnoTec.UI.Windows
             serverTxtBox.Text = _settingsService.AppSettings != null ? _settingsService.AppSettings.ServerHost : string.Empty;
             userNameTxtBox.Text = _settingsService.AppSettings != null ? _settingsService.AppSettings.Username : string.Empty;
             passwordPwdBox.Password = _settingsService.AppSettings != null ? _settingsService.AppSettings.Password : string.Empty;
-            // Index 0 selects "http", so the scheme always starts as http whatever was saved, and
-            // the port derived from it is 80.
+            // The saved port tells the scheme: 443 selects "https", anything else "http".
             schemeComboBox.ItemsSource = new List<string> { "http", "https" };
-            schemeComboBox.SelectedIndex = 0;
+            schemeComboBox.SelectedIndex = _settingsService.AppSettings?.ServerPort == 443 ? 1 : 0;
         }
 
         private void serverTxtBox_TextChanged(object sender, TextChangedEventArgs e)
@@ -55,6 +54,12 @@ namespace IxnoTec.UI.Windows
         {
             try
             {
+                // A password edited while shown as plain text is the one saved.
+                if (_showPassword)
+                {
+                    passwordPwdBox.Password = passwordTxtBox.Text;
+                }
+
                 // Borders are reset to white first so red marks from an earlier failed attempt do
                 // not linger.
                 serverBorder.BorderBrush = Brushes.White;
@@ -87,8 +92,8 @@ namespace IxnoTec.UI.Windows
 
                     if (!string.IsNullOrEmpty(servicePortTxtBox.Text))
                     {
-                        // int.Parse throws on non-numeric text such as "80a"; the outer catch only
-                        // logs it, so the button stays disabled with "Saving...".
+                        // int.Parse throws on non-numeric text such as "80a"; the outer catch logs
+                        // it and makes the button usable again.
                         localPort = int.Parse(servicePortTxtBox.Text);
                     }
 
@@ -110,8 +115,8 @@ namespace IxnoTec.UI.Windows
                         _settingsService.AppSettings.LocalPort = localPort;
                         await _settingsService.WriteAsync();
 
-                        // If the service is not installed, the settings are saved but this window
-                        // stays open with the button disabled.
+                        // If the service is not installed, the settings are saved, this window
+                        // stays open and says so.
                         if (ServiceExists("CyrivelService"))
                         {
                             RestartService("CyrivelService");
@@ -122,6 +127,11 @@ namespace IxnoTec.UI.Windows
                             Close();
                             return;
                         }
+                        saveBtn.IsEnabled = true;
+                        saveBtnText.Text = "Save";
+                        Hide();
+                        new AlertMessageBoxWindow("Settings saved. The service is not installed", false).ShowDialog();
+                        Show();
                     }
                     else
                     {
@@ -164,6 +174,8 @@ namespace IxnoTec.UI.Windows
             catch (Exception ex)
             {
                 _logService.LogError("saveBtn_Click", ex);
+                saveBtn.IsEnabled = true;
+                saveBtnText.Text = "Save";
             }
         }
 
@@ -172,14 +184,14 @@ namespace IxnoTec.UI.Windows
             _showPassword = !_showPassword;
             if (_showPassword)
             {
-                // Text is copied only when switching to visible; edits made in the plain text box
-                // are not copied back to the password box.
+                // Text is copied each way on a switch, so edits in either box are kept.
                 passwordTxtBox.Text = passwordPwdBox.Password;
                 passwordPwdBox.Visibility = Visibility.Collapsed;
                 passwordTxtBox.Visibility = Visibility.Visible;
             }
             else
             {
+                passwordPwdBox.Password = passwordTxtBox.Text;
                 passwordPwdBox.Visibility = Visibility.Visible;
                 passwordTxtBox.Visibility = Visibility.Collapsed;
             }
