@@ -363,12 +363,15 @@ namespace IxnoTec.Core.Services
             }
         }
 
+        /// <summary>
+        /// A command that cannot be sent throws, so the subscription fails and is tried again.
+        /// </summary>
         private async Task SendCommand(NedapEventSubscribe command)
         {
             if (webSocket?.State != WebSocketState.Open)
             {
                 Log("SendCommand", "Not connected");
-                return;
+                throw new WebSocketException("Not connected");
             }
 
             try
@@ -380,6 +383,7 @@ namespace IxnoTec.Core.Services
             catch (Exception ex)
             {
                 Log("SendCommand", "Error sending command: " + ex.Message, true, ex);
+                throw;
             }
         }
 

@@ -40,6 +40,8 @@ namespace IxnoTec.Core.Services
         private readonly IHubContext<ServiceHub> _hubContext;
         private readonly LogService _logService;
         private double _totalScanned, _todayTotalScanned, _lastHourTotalScanned;
+        // Each reader raises its tag reads on its own thread.
+        private readonly object _counterLock = new object();
         private DateTime _currentDay;
         private DateTime _currentHour;
         private readonly ServerConfig _serverConfig;
@@ -417,28 +419,34 @@ namespace IxnoTec.Core.Services
         private void Reader_TagRead(TagModel[] tags)
         {
 
-            // The running total counts every read, including reads later dropped by the antenna
-            // pattern filter below.
-            this._totalScanned += tags.Count();
+            lock (_counterLock)
+            {
+                // The running total counts every read, including reads later dropped by the
+                // antenna pattern filter below.
+                this._totalScanned += tags.Count();
 
-            // Counters are reset before this batch is counted, so the first reads of a new day or
-            // hour land in the fresh count.
-            CheckTimeReset();
+                // Counters are reset before this batch is counted, so the first reads of a new day
+                // or hour land in the fresh count.
+                CheckTimeReset();
+            }
 
             foreach(TagModel tag in tags)
             {
                 #region UPDATE TODAY & HOURLY COUNT
 
-                if (tag.SeenTime.Date == DateTime.Today)
+                lock (_counterLock)
                 {
-                    this._todayTotalScanned++;
-                }
+                    if (tag.SeenTime.Date == DateTime.Today)
+                    {
+                        this._todayTotalScanned++;
+                    }
 
-                // Only the hour of day is compared, not the date, so a read stamped at 14:xx on
-                // another day still counts toward the current 14:00 hour.
-                if(tag.SeenTime.Hour == DateTime.Now.Hour)
-                {
-                    this._lastHourTotalScanned++;
+                    // Only the hour of day is compared, not the date, so a read stamped at 14:xx
+                    // on another day still counts toward the current 14:00 hour.
+                    if(tag.SeenTime.Hour == DateTime.Now.Hour)
+                    {
+                        this._lastHourTotalScanned++;
+                    }
                 }
 
                 #endregion
