@@ -91,7 +91,7 @@ namespace JsonDataClass
         public DateTime LastSyncBackend { get; set; }
         
         /// <summary>
-        /// Per the existing note, used when a page shows a user's own locations; it may be empty
+        /// Used when a page shows a user's own locations; it may be empty
         /// but is never null on a newly built instance.
         /// </summary>
         public List<JsonLocation> Locations { get; set; }   //for Locations when user only page

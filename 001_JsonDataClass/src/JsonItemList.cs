@@ -43,7 +43,7 @@ namespace JsonDataClass
         public string Location { get; set; }
         public string ImageFileName { get; set; }
         /// <summary>
-        /// Per the existing note, the image arrives as base64 text, so decode it before use; a
+        /// The image arrives as base64 text, so decode it before use; a
         /// large image makes the payload grow by about a third.
         /// </summary>
         public string ImageBinStr { get; set; }   //please assume image is in base64    

@@ -306,7 +306,7 @@ namespace JsonDataClass.V3
         public DateTime TransactionDate { get; set; }
         public string Remark { get; set; }
         /// <summary>
-        /// Null is allowed here; the shown code never creates this object.
+        /// Null is allowed here; no constructor creates this object.
         /// </summary>
         public JsonItemTransactionExtraDetail ExtraDetail { get; set; }
         public List<JsonItemTransactionSerial> TranDetailList { get; set; }
