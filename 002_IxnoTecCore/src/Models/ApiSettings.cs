@@ -2,7 +2,7 @@ using System;
 
 namespace IxnoTec.Core.Models
 {
-    //Configuraci贸n de la api
+    //Configuración de la api
     public class ApiSettings
     {
         /// <summary>

@@ -4,7 +4,7 @@ namespace IxnoTec.Core.Models
 
     public static class MemoryHelper
     {
-        // Estructura que devuelve nativamente el sistema operativo con las estad铆sticas de memoria
+        // Estructura que devuelve nativamente el sistema operativo con las estadísticas de memoria
         public struct MEMORYSTATUSEX
         {
             /// <summary>
@@ -12,11 +12,11 @@ namespace IxnoTec.Core.Models
             /// passed by reference to native code.
             /// </summary>
             public uint dwLength;
-            public uint dwMemoryLoad;        // Memoria f铆sica ocupada en % (0 a 100)
+            public uint dwMemoryLoad;        // Memoria física ocupada en % (0 a 100)
             public ulong ullTotalPhys;       // Bytes totales de memoria RAM
             public ulong ullAvailPhys;       // Bytes disponibles de memoria RAM
-            public ulong ullTotalPageFile;   // Bytes totales del archivo de paginaci贸n
-            public ulong ullAvailPageFile;   // Bytes disponibles del archivo de paginaci贸n
+            public ulong ullTotalPageFile;   // Bytes totales del archivo de paginación
+            public ulong ullAvailPageFile;   // Bytes disponibles del archivo de paginación
             public ulong ullTotalVirtual;    // Bytes totales del espacio virtual
             public ulong ullAvailVirtual;    // Bytes disponibles del espacio virtual
             public ulong ullAvailExtendedVirtual;
@@ -32,7 +32,7 @@ namespace IxnoTec.Core.Models
         public static MEMORYSTATUSEX GetMemoryStatus()
         {
             MEMORYSTATUSEX memStatus = new MEMORYSTATUSEX();
-            // IMPORTANTE: Windows exige que configures cu谩l es el tama帽o de la propia estructura antes de llamarla
+            // IMPORTANTE: Windows exige que configures cuál es el tamaño de la propia estructura antes de llamarla
             memStatus.dwLength = (uint)Marshal.SizeOf(typeof(MEMORYSTATUSEX));
 
             // The return value is ignored, so on failure the caller gets the zeroed fields with
