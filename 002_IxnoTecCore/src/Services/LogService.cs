@@ -267,25 +267,25 @@ namespace IxnoTec.Core.Services
         /// </summary>
         public string GetExceptionMessage(Exception ex)
         {
-            string lclNow = "";
+            string message = "";
             // A null ex throws NullReferenceException here.
             if (ex.InnerException != null)
             {
                 if (ex.InnerException.InnerException != null)
                 {
-                    lclNow = ex.InnerException.InnerException.Message;
+                    message = ex.InnerException.InnerException.Message;
                 }
                 else
                 {
-                    lclNow = ex.InnerException.Message;
+                    message = ex.InnerException.Message;
                 }
             }
             else
             {
-                lclNow = ex.Message;
+                message = ex.Message;
             }
-            lclNow = lclNow + "\n" + ExceptionInfo(ex);
-            return lclNow.ToString();
+            message = message + "\n" + ExceptionInfo(ex);
+            return message;
         }
 
         /// <summary>
@@ -294,8 +294,7 @@ namespace IxnoTec.Core.Services
         /// </summary>
         private string ExceptionInfo(Exception ex)
         {
-            var temp = "Exception Stack Trace: " + ex.StackTrace;
-            return temp;
+            return "Exception Stack Trace: " + ex.StackTrace;
         }
 
 
