@@ -189,8 +189,7 @@ namespace IxnoTec.Core.Services
                 // failure.
                 if (servicePID > 0)
                 { // calculate uptime if service running
-                    var upTime = GetUptime(servicePID);
-                    resp.Uptime = upTime;
+                    resp.Uptime = GetUptime(servicePID);
                     //-- Memory
                     var memoryUsed = GetServiceMemoryUsage(servicePID);
                     resp.MemoryUsage = Math.Round(memoryUsed, 2);
@@ -277,18 +276,11 @@ namespace IxnoTec.Core.Services
             var process = Process.GetProcessById(pid);
 
             var totalMem = MemoryHelper.GetMemoryStatus().ullTotalPhys;
-            var processMem = process.WorkingSet64; // main pid mem examine
-
-            // These megabyte and gigabyte figures are worked out but never returned; only the
-            // percentage leaves the method.
-            var usedMb = processMem / 1024.0 / 1024.0;
-            var totalGb = totalMem / 1024.0 / 1024.0 / 1024.0;
 
             // Share of physical RAM held by the service's working set. Example: 512 MiB on a 16
             // GiB machine is 536870912 / 17179869184 * 100 = 3.125%. Only the main process is
             // counted, not any child processes.
-            var memoryPercentage = (double)process.WorkingSet64 / totalMem * 100;
-            return memoryPercentage;
+            return (double)process.WorkingSet64 / totalMem * 100;
         }
 
         /// <summary>
@@ -499,11 +491,11 @@ namespace IxnoTec.Core.Services
             {
                 await CheckTokenValidity();
                 var request = new RestRequest("V2/MarkSold/UpdateMiddlewareSettings", Method.Put);
-                JsonPosting sb = new JsonPosting
+                JsonPosting postBody = new JsonPosting
                 {
                     SyncTime = syncTime
                 };
-                request.AddJsonBody(sb);
+                request.AddJsonBody(postBody);
                 var response = _restClient.Execute(request);
 
                 if (response.StatusCode == HttpStatusCode.OK)
@@ -694,7 +686,7 @@ namespace IxnoTec.Core.Services
             {
                 await CheckTokenValidity();
                 var request = new RestRequest(apiRoute, Method.Post);
-                JsonSerialSoldInfoPost sb = new JsonSerialSoldInfoPost
+                JsonSerialSoldInfoPost postBody = new JsonSerialSoldInfoPost
                 {
                     LastSyncDate = lastSyncDate,
                     BatchSize = batchSize,
@@ -704,9 +696,9 @@ namespace IxnoTec.Core.Services
                     LastId = lastId
                 };
 
-                request.AddJsonBody(sb);
+                request.AddJsonBody(postBody);
 
-                _logService.LogIntegration(isFullSync ? "GetItemSerialsBySyncDate_FullSync" : "GetItemSerialsBySyncDate_UpdateSync", JsonSerializer.Serialize(sb), true);
+                _logService.LogIntegration(isFullSync ? "GetItemSerialsBySyncDate_FullSync" : "GetItemSerialsBySyncDate_UpdateSync", JsonSerializer.Serialize(postBody), true);
 
 
                 var response = _restClient.Execute(request);
@@ -746,7 +738,7 @@ namespace IxnoTec.Core.Services
             {
                 await CheckTokenValidity();
                 var request = new RestRequest(apiRoute, Method.Post);
-                JsonPosting sb = new JsonPosting
+                JsonPosting postBody = new JsonPosting
                 {
                     Serials = serials.Select(x => new JsonSerialInfo2
                     {
@@ -758,8 +750,8 @@ namespace IxnoTec.Core.Services
                         PosId = x.PosId
                     }).ToList()
                 };
-                request.AddJsonBody(sb);
-                _logService.LogIntegration(nameof(UpdateItemSerialsMySql), JsonSerializer.Serialize(sb), true);
+                request.AddJsonBody(postBody);
+                _logService.LogIntegration(nameof(UpdateItemSerialsMySql), JsonSerializer.Serialize(postBody), true);
 
                 var response = _restClient.Execute(request);
 
@@ -941,7 +933,7 @@ namespace IxnoTec.Core.Services
                 // including any bearer token, are still sent.
                 var request = new RestRequest($"http://localhost:{port}/api/v2/marksold/postrfidraw", Method.Post); // raw data from rfidservice localhost api network
 
-                JsonPosting sb = new JsonPosting
+                JsonPosting postBody = new JsonPosting
                 {
                     Serials = tagList.Select(x => new JsonSerialInfo2
                     {
@@ -953,7 +945,7 @@ namespace IxnoTec.Core.Services
                     StoreCode = storeCode
                 };
 
-                request.AddJsonBody(sb);
+                request.AddJsonBody(postBody);
                 request.AddHeader("x-api-key", "<API_KEY>");
 
                 var response = await _restClient.ExecuteAsync(request);
@@ -1074,7 +1066,7 @@ namespace IxnoTec.Core.Services
                 uriBuilder.Scheme = port == 443 ? "https" : "http";
 
                 var request = new RestRequest(uriBuilder.ToString() + apiMethod, Method.Post);
-                JsonPosting sb = new JsonPosting
+                JsonPosting postBody = new JsonPosting
                 {
                     Serials = serials.Select(x => new JsonSerialInfo2
                     {
@@ -1085,8 +1077,8 @@ namespace IxnoTec.Core.Services
                         CreatedDate = x.CreatedDate
                     }).ToList()
                 };
-                request.AddJsonBody(sb);
-                _logService.LogIntegration(nameof(UpdateAntiTheftLogMySql), JsonSerializer.Serialize(sb), true);
+                request.AddJsonBody(postBody);
+                _logService.LogIntegration(nameof(UpdateAntiTheftLogMySql), JsonSerializer.Serialize(postBody), true);
 
                 var response = _restClient.Execute(request);
 
