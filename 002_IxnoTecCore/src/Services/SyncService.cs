@@ -71,7 +71,7 @@ namespace IxnoTec.Core.Services
                 // Retries up to 5 times, 3 seconds apart, on HTTP errors or a response with
                 // Success false. After the last retry, the final response is returned as it is, so
                 // Success is checked again below.
-                var e = await Policy
+                var settingsResp = await Policy
                    .Handle<HttpRequestException>()
                    .OrResult<JsonReaderSettingsResponseV2>(r => !r.Success)
                    .WaitAndRetryAsync(5, _ => TimeSpan.FromSeconds(3))
@@ -79,18 +79,18 @@ namespace IxnoTec.Core.Services
                    {
                        return await _apiService.GetMiddlewareSettings(_settingsService.AppSettings.GetMiddlewareSettingsApi);
                    });
-                if (e.Success == true)
+                if (settingsResp.Success == true)
                 {
-                    _settingsService.AppSettings.SyncInterval = e.CloudSyncTime;
-                    _settingsService.AppSettings.ReaderSyncInterval = e.ReaderSyncTime;
-                    _settingsService.AppSettings.BatchSize = e.SerialSyncBatch;
-                    _settingsService.AppSettings.MarkSoldBatchSize = e.MarkSoldSyncBatch;
-                    _settingsService.AppSettings.EnableSerialSync = e.EnableSerialSync;
-                    _settingsService.AppSettings.EnableMarkSoldSync = e.EnableMarkSoldSync;
-                    _settingsService.AppSettings.EnableReaderStatusSync = e.EnableReaderStatusSync;
-                    _settingsService.AppSettings.EnableBrandSync = e.EnableBrandSync;
-                    _settingsService.AppSettings.EnableCloudQuery = e.EnableCloudQuery;
-                    _settingsService.AppSettings.AlwaysFullSync = e.EnableFullSync;
+                    _settingsService.AppSettings.SyncInterval = settingsResp.CloudSyncTime;
+                    _settingsService.AppSettings.ReaderSyncInterval = settingsResp.ReaderSyncTime;
+                    _settingsService.AppSettings.BatchSize = settingsResp.SerialSyncBatch;
+                    _settingsService.AppSettings.MarkSoldBatchSize = settingsResp.MarkSoldSyncBatch;
+                    _settingsService.AppSettings.EnableSerialSync = settingsResp.EnableSerialSync;
+                    _settingsService.AppSettings.EnableMarkSoldSync = settingsResp.EnableMarkSoldSync;
+                    _settingsService.AppSettings.EnableReaderStatusSync = settingsResp.EnableReaderStatusSync;
+                    _settingsService.AppSettings.EnableBrandSync = settingsResp.EnableBrandSync;
+                    _settingsService.AppSettings.EnableCloudQuery = settingsResp.EnableCloudQuery;
+                    _settingsService.AppSettings.AlwaysFullSync = settingsResp.EnableFullSync;
 
                     if (_settingsService.AppSettings.LastSync != null)
                     {
@@ -98,10 +98,10 @@ namespace IxnoTec.Core.Services
                         // LastSync in either direction. So the cloud value replaces the local one
                         // unless the two are equal. When they are equal, the stored value is only
                         // rewritten in the sync time zone.
-                        if (e.SyncTime < TimeZoneInfo.ConvertTime(_settingsService.AppSettings.LastSync.Value, tz)
-                            || e.SyncTime > TimeZoneInfo.ConvertTime(_settingsService.AppSettings.LastSync.Value, tz))
+                        if (settingsResp.SyncTime < TimeZoneInfo.ConvertTime(_settingsService.AppSettings.LastSync.Value, tz)
+                            || settingsResp.SyncTime > TimeZoneInfo.ConvertTime(_settingsService.AppSettings.LastSync.Value, tz))
                         {
-                            _settingsService.AppSettings.LastSync = e.SyncTime;
+                            _settingsService.AppSettings.LastSync = settingsResp.SyncTime;
                         }
                         else
                         {
@@ -115,11 +115,11 @@ namespace IxnoTec.Core.Services
                         _settingsService.AppSettings.AlwaysFullSync = true;
                     }
 
-                    _settingsService.AppSettings.GetSerialBySyncDateApi = e.GetSerialBySyncDateApi;
-                    _settingsService.AppSettings.GetSerialCountApi = e.GetSerialCountApi;
-                    _settingsService.AppSettings.UpdateMarkSoldSyncApi = e.UpdateMarkSoldSyncApi;
-                    _settingsService.AppSettings.UpdateMiddlewareSettingsApi = e.UpdateMiddlewareSettingsApi;
-                    _settingsService.AppSettings.BinBatchSize = e.BinBatchSize;
+                    _settingsService.AppSettings.GetSerialBySyncDateApi = settingsResp.GetSerialBySyncDateApi;
+                    _settingsService.AppSettings.GetSerialCountApi = settingsResp.GetSerialCountApi;
+                    _settingsService.AppSettings.UpdateMarkSoldSyncApi = settingsResp.UpdateMarkSoldSyncApi;
+                    _settingsService.AppSettings.UpdateMiddlewareSettingsApi = settingsResp.UpdateMiddlewareSettingsApi;
+                    _settingsService.AppSettings.BinBatchSize = settingsResp.BinBatchSize;
                     await _settingsService.WriteAsync();
                 }
 
@@ -387,10 +387,10 @@ namespace IxnoTec.Core.Services
                 // Both collections are read into memory in full before any posting starts.
                 var pendingData = collection.AsQueryable().ToList();
 
-                var anti = _database.GetCollection<AntiTheftLogModel>("a_anti_theft_log");
-                var pendingData2 = anti.AsQueryable().ToList();
+                var antiTheftCollection = _database.GetCollection<AntiTheftLogModel>("a_anti_theft_log");
+                var pendingAntiTheftLogs = antiTheftCollection.AsQueryable().ToList();
 
-                if ((pendingData != null && pendingData.Count > 0) || (pendingData2 != null && pendingData2.Count > 0))
+                if ((pendingData != null && pendingData.Count > 0) || (pendingAntiTheftLogs != null && pendingAntiTheftLogs.Count > 0))
                 {
                     Log($"Posting data to cloud...");
 
@@ -410,7 +410,7 @@ namespace IxnoTec.Core.Services
 
                             _logService.LogIntegration("GetPendingData", $"Posting batch {i + 1} of {segment} for sold serials: {System.Text.Json.JsonSerializer.Serialize(batch)}", true);
 
-                            var e = await Policy
+                            var postResp = await Policy
                                .Handle<HttpRequestException>()
                                .OrResult<JsonPostingResponse>(r => !r.Success)
                                .WaitAndRetryAsync(5, _ => TimeSpan.FromSeconds(3))
@@ -419,9 +419,9 @@ namespace IxnoTec.Core.Services
                                    return await _apiService.UpdateItemSerialsMySql(_settingsService.AppSettings.UpdateMarkSoldSyncApi, batch);
                                });
 
-                            _logService.LogIntegration("GetPendingData", "Response: " + System.Text.Json.JsonSerializer.Serialize(e), false);
+                            _logService.LogIntegration("GetPendingData", "Response: " + System.Text.Json.JsonSerializer.Serialize(postResp), false);
 
-                            if (e.Success)
+                            if (postResp.Success)
                             {
                                 // The delete matches any row whose ItemMasterCode is among the
                                 // batch's codes and whose CreatedDate is among the batch's dates.
@@ -440,22 +440,22 @@ namespace IxnoTec.Core.Services
                         }
                     }
 
-                    if (pendingData2 != null && pendingData2.Count > 0)
+                    if (pendingAntiTheftLogs != null && pendingAntiTheftLogs.Count > 0)
                     {
                         // Anti-theft logs use a fixed batch size of 1,000 instead of a setting.
                         // For example, 1,001 logs gives 2 batches.
-                        var segment = (int)(Math.Ceiling((decimal)pendingData2.Count / 1000) <= 1 ? 1 : Math.Ceiling((decimal)pendingData2.Count / 1000));
+                        var segment = (int)(Math.Ceiling((decimal)pendingAntiTheftLogs.Count / 1000) <= 1 ? 1 : Math.Ceiling((decimal)pendingAntiTheftLogs.Count / 1000));
 
                         for (int i = 0; i < segment; i++)
                         {
                             // Create the batch using LINQ
                             var batch = i > 0
-                                       ? pendingData2.Skip(i * 1000).Take(1000).ToList()
-                                       : pendingData2.Take(1000).ToList();
+                                       ? pendingAntiTheftLogs.Skip(i * 1000).Take(1000).ToList()
+                                       : pendingAntiTheftLogs.Take(1000).ToList();
 
                             _logService.LogIntegration("GetPendingDataAntiTheft", $"Posting batch {i + 1} of {segment} for anti-theft logs: {System.Text.Json.JsonSerializer.Serialize(batch)}", true);
 
-                            var e = await Policy
+                            var postResp = await Policy
                                .Handle<HttpRequestException>()
                                .OrResult<JsonPostingResponse>(r => !r.Success)
                                .WaitAndRetryAsync(5, _ => TimeSpan.FromSeconds(3))
@@ -464,13 +464,13 @@ namespace IxnoTec.Core.Services
                                    return await _apiService.UpdateAntiTheftLogMySql(_settingsService.AppSettings.ServerHost, _settingsService.AppSettings.ServerPort, batch);
                                });
 
-                            _logService.LogIntegration("GetPendingDataAntiTheft", "Response: " + System.Text.Json.JsonSerializer.Serialize(e), false);
+                            _logService.LogIntegration("GetPendingDataAntiTheft", "Response: " + System.Text.Json.JsonSerializer.Serialize(postResp), false);
 
-                            if (e.Success)
+                            if (postResp.Success)
                             {
                                 // Anti-theft rows are matched for deletion by CreatedDate alone.
                                 // Any stored row sharing a posted timestamp is removed.
-                                anti.DeleteMany(
+                                antiTheftCollection.DeleteMany(
                                         Builders<AntiTheftLogModel>.Filter.And(
                                             Builders<AntiTheftLogModel>.Filter.In(x => x.CreatedDate, batch.Select(b => b.CreatedDate))
                                         )
