@@ -393,20 +393,19 @@ namespace IxnoTec.Core.Services
             }
         }
 
-        private void ReaderModel_ConnectStatus(string model)
+        private void ReaderModel_ConnectStatus(string readerName)
         {
             try
             {
-                if (!string.IsNullOrEmpty(model))
+                if (!string.IsNullOrEmpty(readerName))
                 {
                     // Readers are matched by name across all stations. If two stations share a
                     // reader name, only the first one found is marked connected.
-                    var reader = this._stations.SelectMany(x => x.Readers).Where(r => r.ReaderName == model).FirstOrDefault();
+                    var reader = this._stations.SelectMany(x => x.Readers).Where(r => r.ReaderName == readerName).FirstOrDefault();
 
                     if(reader != null)
                     {
                         reader.IsConnected = true;
-                        _stations.FirstOrDefault(x => x.StationName == reader.Station);
                     }
                 }                
             }
@@ -534,19 +533,19 @@ namespace IxnoTec.Core.Services
 
         private void CheckTimeReset() 
         {
-            var _now = DateTime.Now;
-            if (_now.Date != _currentDay.Date)
+            var now = DateTime.Now;
+            if (now.Date != _currentDay.Date)
             {
                 this._todayTotalScanned = 0;
-                _currentDay = _now.Date; // Update last reset day
+                _currentDay = now.Date; // Update last reset day
             }
 
             // Only the hour of day is compared, so a reading exactly one day after the last reset
             // in the same hour does not reset the count.
-            if(_now.Hour != _currentHour.Hour)
+            if(now.Hour != _currentHour.Hour)
             {
                 this._lastHourTotalScanned = 0;
-                _currentHour = _now; // Update last reset hour
+                _currentHour = now; // Update last reset hour
             }
         }
 
@@ -604,7 +603,6 @@ namespace IxnoTec.Core.Services
             {
                 Log("Syncing RFID reader connection status...");
                 List<ReaderModel> reader_list = this._stations.SelectMany(x => x.Readers).ToList();
-                RfidReaderStatusPost dto = new RfidReaderStatusPost();
                 
                 foreach (ReaderModel device in reader_list)
                 {
