@@ -102,18 +102,18 @@ namespace IxnoTec.Core.Services
                         {
                             // 1. Process all groups locally first (instant for all POSes)
                             var grouped_scanneditems = scanneditems.GroupBy(x => x.AntennaName).ToList();
-                            foreach (var ax in grouped_scanneditems)
+                            foreach (var antennaGroup in grouped_scanneditems)
                             {
-                                var filter2 = Builders<SerialModel>.Filter.In(x => x.Epc, ax.Select(x => x.Epc));
-                                var scannedItemsDetails = serialcollection.Find(filter2).ToList();
-                                var posKey = string.Join(",", ax.Key);
+                                var serialFilter = Builders<SerialModel>.Filter.In(x => x.Epc, antennaGroup.Select(x => x.Epc));
+                                var scannedItemsDetails = serialcollection.Find(serialFilter).ToList();
+                                var posKey = string.Join(",", antennaGroup.Key);
 
                                 if (scannedItemsDetails.Count > 0)
                                 {
                                     // Only EPCs with no local detail record are sent on to the
                                     // cloud. With reads {A,B,C} and local records {A}, the query
                                     // is [B,C].
-                                    cloudQueryList = ax.Select(x => x.Epc).Where(x => !scannedItemsDetails.Any(s => s.Epc == x)).ToList();
+                                    cloudQueryList = antennaGroup.Select(x => x.Epc).Where(x => !scannedItemsDetails.Any(s => s.Epc == x)).ToList();
 
                                     foreach (var item in scannedItemsDetails)
                                     {
@@ -126,15 +126,15 @@ namespace IxnoTec.Core.Services
                                 }
                                 else
                                 {
-                                    cloudQueryList = ax.Select(x => x.Epc).ToList();
+                                    cloudQueryList = antennaGroup.Select(x => x.Epc).ToList();
                                 }
 
                                 // Only the reads processed here are deleted: a newer read of the
                                 // same EPC, for this or another POS, has a later CreatedDate and
                                 // stays.
                                 rawcollection.DeleteMany(Builders<RawSerialModel>.Filter.And(
-                                    Builders<RawSerialModel>.Filter.In(x => x.Epc, ax.Select(x => x.Epc)),
-                                    Builders<RawSerialModel>.Filter.Lte(x => x.CreatedDate, ax.Max(x => x.CreatedDate))));
+                                    Builders<RawSerialModel>.Filter.In(x => x.Epc, antennaGroup.Select(x => x.Epc)),
+                                    Builders<RawSerialModel>.Filter.Lte(x => x.CreatedDate, antennaGroup.Max(x => x.CreatedDate))));
 
                                 if (cloudQueryList.Count > 0)
                                 {
@@ -199,7 +199,7 @@ namespace IxnoTec.Core.Services
         {
             var serialcollection = _database.GetCollection<JsonDataClass.Mongo.SerialModel>("a_item_serial");
 
-            var upsertTasks = new List<WriteModel<JsonDataClass.Mongo.SerialModel>>();
+            var bulkOps = new List<WriteModel<JsonDataClass.Mongo.SerialModel>>();
 
             foreach (var item in data)
             {
@@ -221,13 +221,13 @@ namespace IxnoTec.Core.Services
                     IsUpsert = true
                 };
 
-                upsertTasks.Add(upsertModel);
+                bulkOps.Add(upsertModel);
             }
 
-            if (upsertTasks.Any())
+            if (bulkOps.Any())
             {
                 // Use Unordered write for maximum performance!
-                serialcollection.BulkWrite(upsertTasks, new BulkWriteOptions { IsOrdered = false });
+                serialcollection.BulkWrite(bulkOps, new BulkWriteOptions { IsOrdered = false });
             }
         }
     }
