@@ -52,7 +52,7 @@ namespace IxnoTec.Core.Services
                         {
                             if (!string.IsNullOrEmpty(item.Epc))
                             {
-                                MarkSoldSerialModel _soldSerialModel = new MarkSoldSerialModel
+                                MarkSoldSerialModel soldSerial = new MarkSoldSerialModel
                                 {
                                     Epc = item.Epc,
                                     ItemMasterCode = item.ItemMasterCode,
@@ -61,7 +61,7 @@ namespace IxnoTec.Core.Services
                                     Qty = item.Qty,
                                     PosId = postBody.PosId
                                 };
-                                soldSerialBulkOps.Add(new MongoDB.Driver.InsertOneModel<MarkSoldSerialModel>(_soldSerialModel));
+                                soldSerialBulkOps.Add(new MongoDB.Driver.InsertOneModel<MarkSoldSerialModel>(soldSerial));
                                 var filter = MongoDB.Driver.Builders<SerialModel>.Filter.Eq(x => x.Epc, item.Epc);
                                 // A sale (Qty 1) marks the tag sold and no longer received. A
                                 // return (-1) marks it received and unsold, so it can be sold
@@ -80,7 +80,7 @@ namespace IxnoTec.Core.Services
                                 // A tagged line without an EPC is still logged as a sale or
                                 // return, but no serial record is touched because there is no key
                                 // to match.
-                                MarkSoldSerialModel _soldSerialModel = new MarkSoldSerialModel
+                                MarkSoldSerialModel soldSerial = new MarkSoldSerialModel
                                 {
                                     Epc = item.Epc,
                                     ItemMasterCode = item.ItemMasterCode,
@@ -89,7 +89,7 @@ namespace IxnoTec.Core.Services
                                     Qty = item.Qty,
                                     PosId = postBody.PosId
                                 };
-                                soldSerialBulkOps.Add(new MongoDB.Driver.InsertOneModel<MarkSoldSerialModel>(_soldSerialModel));
+                                soldSerialBulkOps.Add(new MongoDB.Driver.InsertOneModel<MarkSoldSerialModel>(soldSerial));
                             }
                         } 
                         // The sale log is written before the serial updates and without a
@@ -240,18 +240,18 @@ namespace IxnoTec.Core.Services
                                 }
                                 if(notReceivedSerials.Count > 0)
                                 {
-                                    JsonSerialSoldInfoResponse apiresponse2 = await _apiService.CloudQuerySerials(notReceivedSerials.Select(x => x.Epc).ToList(), posId).ConfigureAwait(false);
+                                    JsonSerialSoldInfoResponse notReceivedResponse = await _apiService.CloudQuerySerials(notReceivedSerials.Select(x => x.Epc).ToList(), posId).ConfigureAwait(false);
 
-                                    if(apiresponse2.Success && apiresponse2.Serials.Count > 0)
+                                    if(notReceivedResponse.Success && notReceivedResponse.Serials.Count > 0)
                                     {
                                         if(_settingsService.AppSettings.EnableBrandSync)
                                         {
-                                            apiresponse2.Serials = apiresponse2.Serials.Where(x => _settingsService.AppSettings.BrandIds.Contains(x.ItemBrandId)).ToList();
+                                            notReceivedResponse.Serials = notReceivedResponse.Serials.Where(x => _settingsService.AppSettings.BrandIds.Contains(x.ItemBrandId)).ToList();
                                         }
 
-                                        if(apiresponse2.Serials.Count > 0)
+                                        if(notReceivedResponse.Serials.Count > 0)
                                         {
-                                            foreach(var serial in apiresponse2.Serials)
+                                            foreach(var serial in notReceivedResponse.Serials)
                                             {
                                                 // Only entries already in the response are updated.
                                                 // A cloud serial with no matching EPC in the
@@ -265,7 +265,7 @@ namespace IxnoTec.Core.Services
                                                 }
                                             }
 
-                                            var serials = apiresponse2.Serials.Select(serial => new SerialModel
+                                            var serials = notReceivedResponse.Serials.Select(serial => new SerialModel
                                             {
                                                 Epc = serial.Epc,
                                                 ItemMasterCode = serial.ItemMasterCode,
