@@ -38,8 +38,8 @@ namespace IxnoTec.Core.Hubs
         {
             _logService.LogMongoSignalR("Disconnect", "pos", PosConnections.GetValueOrDefault(Context.ConnectionId)?.PosId.ToString() ?? "0", $"Client disconnected");
 
-            PosModel? posbarrier;
-            PosConnections.TryRemove(Context.ConnectionId, out posbarrier);
+            PosModel? removedPos;
+            PosConnections.TryRemove(Context.ConnectionId, out removedPos);
 
             await base.OnDisconnectedAsync(exception);
         }

@@ -325,8 +325,7 @@ namespace IxnoTec.Core.Services
 
                             List<Tuple<string, bool, bool, DateTime>> epc_listing = new List<Tuple<string, bool, bool, DateTime>>();
 
-                            RFIDObservationEvent rfid_event = new RFIDObservationEvent();
-                            rfid_event = JsonSerializer.Deserialize<RFIDObservationEvent>(json);
+                            RFIDObservationEvent rfid_event = JsonSerializer.Deserialize<RFIDObservationEvent>(json);
                             Log("ReceiveData", $"Event listing data: {JsonSerializer.Serialize(rfid_event)}");
 
                             if (rfid_event != null)
@@ -434,7 +433,7 @@ namespace IxnoTec.Core.Services
                 _logService.LogMongo("UpdateAntiTheftLogging", "eas", "", $"Incoming Post: {JsonSerializer.Serialize(jsonAntiTheftLoggingUpdate)}");
 
                 var mongoAntiTheftLogData = new List<WriteModel<AntiTheftLogModel>>();
-                var MongoAntiTheftLogs = _database.GetCollection<AntiTheftLogModel>("a_anti_theft_log");
+                var antiTheftCollection = _database.GetCollection<AntiTheftLogModel>("a_anti_theft_log");
                 foreach (var data in jsonAntiTheftLoggingUpdate.Details)
                 {
                     var mongoLog = new InsertOneModel<AntiTheftLogModel>(new AntiTheftLogModel
@@ -446,7 +445,7 @@ namespace IxnoTec.Core.Services
                     });
                     mongoAntiTheftLogData.Add(mongoLog);
                 }
-                MongoAntiTheftLogs.BulkWrite(mongoAntiTheftLogData);
+                antiTheftCollection.BulkWrite(mongoAntiTheftLogData);
             }
             catch (Exception ex)
             {
