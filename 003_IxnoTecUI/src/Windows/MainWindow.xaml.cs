@@ -17,17 +17,17 @@ namespace IxnoTec.UI.Windows
     public partial class MainWindow : Window
     {
         private readonly MainViewModel _viewModel;
-        private TaskbarIcon tb;
+        private TaskbarIcon _trayIcon;
         private readonly LogService _logService;
-        private readonly SettingsService _settingService;
+        private readonly SettingsService _settingsService;
         private readonly ApiService _apiService;
 
         public MainWindow()
         {
             InitializeComponent();
-            _settingService = App.Services.GetRequiredService<SettingsService>();
+            _settingsService = App.Services.GetRequiredService<SettingsService>();
             _logService = App.Services.GetRequiredService<LogService>();
-            _viewModel = new MainViewModel(_settingService.AppSettings);
+            _viewModel = new MainViewModel(_settingsService.AppSettings);
             _apiService = App.Services.GetRequiredService<ApiService>();
             DataContext = _viewModel;
             _viewModel.AppVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString().Replace(".", "");
@@ -41,9 +41,9 @@ namespace IxnoTec.UI.Windows
             mainContent.Content = _viewModel.SyncUserControl;
             // The tray icon is looked up as a resource by key, so the resource must be defined
             // where FindResource can reach it or construction throws.
-            tb = (TaskbarIcon)FindResource("AppNotifyIcon");
-            tb.TrayMouseDoubleClick += Tb_TrayMouseDoubleClick;
-            tb.Visibility = Visibility.Visible;
+            _trayIcon = (TaskbarIcon)FindResource("AppNotifyIcon");
+            _trayIcon.TrayMouseDoubleClick += Tb_TrayMouseDoubleClick;
+            _trayIcon.Visibility = Visibility.Visible;
         }
 
         /// <summary>
