@@ -38,10 +38,10 @@ namespace IxnoTec.UI.Services
                 }
 
                 string json = System.IO.File.ReadAllText(ConfigPathResolver.GetServiceConfigPath());
-                var configurations = JsonSerializer.Deserialize<Configuration>(json);
+                var configuration = JsonSerializer.Deserialize<Configuration>(json);
 
                 Connection = new HubConnectionBuilder()
-                        .WithUrl($"http://{configurations.ServerConfig.Local}:{configurations.ServerConfig.Port}/ServiceHub")
+                        .WithUrl($"http://{configuration.ServerConfig.Local}:{configuration.ServerConfig.Port}/ServiceHub")
                         .WithAutomaticReconnect()
                         .Build();
 
