@@ -9,12 +9,12 @@ namespace IxnoTec.UI.CustomMessageBox
         /// </summary>
         public MessageBoxResult Result { get; set; }
 
-        public AlertMessageBoxWindow(string text, bool isCancel = false)
+        public AlertMessageBoxWindow(string text, bool showCancel = false)
         {
             InitializeComponent();
             messageBlock.Text = text;
             // Hidden rather than Collapsed, so OK stays in the same place either way.
-            cancelBtn.Visibility = isCancel ? Visibility.Visible : Visibility.Hidden;
+            cancelBtn.Visibility = showCancel ? Visibility.Visible : Visibility.Hidden;
         }
 
         private void okBtn_Click(object sender, RoutedEventArgs e)

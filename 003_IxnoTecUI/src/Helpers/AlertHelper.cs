@@ -10,7 +10,7 @@ namespace IxnoTec.UI.Helpers
         /// Blocks until closed, since Show opens the dialog modally. No result is returned, so OK
         /// and Cancel look the same to the caller.
         /// </summary>
-        public static void ShowAlert(string title, string message, bool isCancel = false)
+        public static void ShowAlert(string title, string message, bool showCancel = false)
         {
             CustomMaterialMessageBox messageBox = new CustomMaterialMessageBox
             {
@@ -19,7 +19,7 @@ namespace IxnoTec.UI.Helpers
                 MainContentControl = { Background = Brushes.Black },
                 TitleBackgroundPanel = { Background = Brushes.Gray },
                 BorderBrush = Brushes.Gray,
-                BtnCancel = { Visibility = isCancel ? Visibility.Visible : Visibility.Hidden },
+                BtnCancel = { Visibility = showCancel ? Visibility.Visible : Visibility.Hidden },
                 BtnOk ={ Foreground = Brushes.Black }
             };
             messageBox.Show();
