@@ -193,7 +193,7 @@ internal class Program
 
             if (postBody.Details.Count > 0 && !string.IsNullOrEmpty(postBody.POSId))
             {
-                var json = new JsonPosting()
+                var posting = new JsonPosting()
                 {
                     Serials = postBody.Details.Select(x => new JsonSerialInfo2()
                     {
@@ -207,7 +207,7 @@ internal class Program
                     SalesDate = DateTime.Parse(DateTime.ParseExact(postBody.SalesDate, "yyyyMMdd", CultureInfo.InvariantCulture).ToString("yyyy-MM-dd") + " " + postBody.SalesTime)
                 };
 
-                var transResp = await posService.UpdateItemSerials(json);
+                var transResp = await posService.UpdateItemSerials(posting);
                 resp.success = transResp.Success;
                 resp.message = transResp.Message;
             }
